@@ -6,35 +6,15 @@ using QuasaBex;
 /// Copies the shop entry's name, description, price and item kind from whichever shop settings
 /// component sits on the same object.
 /// </summary>
-public class InfomationOfItem : MonoBehaviour
+public partial class InfomationOfItem : MonoBehaviour
 {
     /// <summary>
-    /// The declared order differs from ShopController.CurrentButton. ShopController maps between
-    /// them by name in a switch, so never cast one to the other.
+    /// The enum Item, item, ItemName, ItemInfo and Point are declared once, in InfomationOfItem.cs,
+    /// in ShopController.CurrentButton's order; ShopController still maps them by name.
     /// </summary>
-    public enum Item
-    {
-        Dice,
-        GoldDice,
-
-        Lv1Chest,
-        Lv2Chest,
-        Lv3Chest,
-        Lv4Chest,
-        Lv5Chest,
-
-        CharacterBox,
-        RainbowBox,
-        RainbowCharacterBox,
-        NormalCard,
-        GoldCard,
-        Popgun,
-    }
-
     private string itemName;
     private string itemInfo;
     private int point;
-    public Item item;
 
     private void Start()
     {
@@ -59,20 +39,5 @@ public class InfomationOfItem : MonoBehaviour
             point = gameObject.GetComponent<ShopSetting_Item>().Point;
             item = gameObject.GetComponent<ShopSetting_Item>().item;
         }
-    }
-
-    public string ItemName()
-    {
-        return itemName;
-    }
-
-    public string ItemInfo()
-    {
-        return itemInfo;
-    }
-
-    public int Point()
-    {
-        return point;
     }
 }

@@ -6,7 +6,7 @@ using QuasaBex;
 /// point cost. Every call reads the current singletons, so a language change or price change shows
 /// up on the next call without caching.
 /// </summary>
-public class InfomationOfItem : MonoBehaviour
+public partial class InfomationOfItem : MonoBehaviour
 {
     /// <summary>
     /// Each member must have its own branch in ItemName, ItemInfo and Point. A new member without

@@ -14,7 +14,7 @@ public class ShopController : MonoBehaviour
     public UIController uiController;
 
     /// <summary>
-    /// Same members as InfomationOfItem.Item but in a different order. Values are set only through
+    /// Same members as InfomationOfItem.Item, in the same order. Values are set only through
     /// the name-by-name switch in CRItemScroller.
     /// </summary>
     public enum CurrentButton

@@ -740,7 +740,7 @@ namespace QuasaBex
                 }
                 else if (level > 0 && level < 10)
                 {
-                    if (currentCharData.isType == Character.Type.NORMAL)
+                    if (currentCharData.isType == Character.CharacterType.Normal)
                     {
                         characterName.color = Color.white;
                     }
@@ -754,7 +754,7 @@ namespace QuasaBex
                 }
                 else if (level >= 10)
                 {
-                    if (currentCharData.isType == Character.Type.NORMAL)
+                    if (currentCharData.isType == Character.CharacterType.Normal)
                     {
                         characterName.color = Color.white;
                     }

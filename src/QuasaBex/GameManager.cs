@@ -1,6 +1,4 @@
 using UnityEngine;
-using ViewSyncTester.Collections;
-using CustomClasses.Creatures;
 using UnityEngine.Advertisements;
 using UnityEngine.UI;
 

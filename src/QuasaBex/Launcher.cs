@@ -48,7 +48,7 @@ namespace QuasaBex
         /// Every language branch compares this key's value with "KOR"; any other value, including
         /// unset, falls through to English.
         /// </summary>
-        public static readonly string CURRENT_LANGUAGE_KEY = "TWENTYSEVENESEPTEMBER_CURRENT_LANGUAGE";
+        public static readonly string CURRENT_LANGUAGE_KEY = "SOLROTO_CURRENT_LANGUAGE";
         public static readonly string START_MODE = "START MODE";
         public static readonly string LOGIN_COUNT = "LOGIN_COUNT";
         public static readonly string CHARACTER_CHANGE_KEY = "QUASABEX_CHARACTER_CHANGE";
@@ -393,12 +393,12 @@ namespace QuasaBex
         public void SelectKorean()
         {
             // Same key string as CURRENT_LANGUAGE_KEY, written literally; both must stay equal.
-            PlayerPrefs.SetString("TWENTYSEVENESEPTEMBER_CURRENT_LANGUAGE", "KOR");
+            PlayerPrefs.SetString("SOLROTO_CURRENT_LANGUAGE", "KOR");
             CloseSelectLanguage();
         }
         public void SelectEnglish()
         {
-            PlayerPrefs.SetString("TWENTYSEVENESEPTEMBER_CURRENT_LANGUAGE", "ENG");
+            PlayerPrefs.SetString("SOLROTO_CURRENT_LANGUAGE", "ENG");
             CloseSelectLanguage();
         }
         #endregion

@@ -964,8 +964,8 @@ namespace QuasaBex
 
             CreateCharacter(CharacterManager.Instance.currentCharacter.GetComponent<Character>());
             
-            var charData = CharacterManager.Instance.currentCharacter.GetComponent<Character>();
-            switch (charData.specialType)
+            var currentCharData = CharacterManager.Instance.currentCharacter.GetComponent<Character>();
+            switch (currentCharData.specialType)
             {
                 case 0:
                     NewSpecialButtonEvent(0, false);
@@ -987,19 +987,19 @@ namespace QuasaBex
             GameObject particle = null;
 
             // Levels 2, 5, 8 and 10 pick the particle; below level 2 there is none.
-            if (charData.CharacterLevel() >= 10)
+            if (currentCharData.CharacterLevel() >= 10)
             {
                 particle = Instantiate(GameManager.Instance.levelParticle.level10, Vector3.zero, Quaternion.identity);
             }
-            else if (charData.CharacterLevel() >= 8)
+            else if (currentCharData.CharacterLevel() >= 8)
             {
                 particle = Instantiate(GameManager.Instance.levelParticle.level8, Vector3.zero, Quaternion.identity);
             }
-            else if (charData.CharacterLevel() >= 5)
+            else if (currentCharData.CharacterLevel() >= 5)
             {
                 particle = Instantiate(GameManager.Instance.levelParticle.level5, Vector3.zero, Quaternion.identity);
             }
-            else if (charData.CharacterLevel() >= 2)
+            else if (currentCharData.CharacterLevel() >= 2)
             {
                 particle = Instantiate(GameManager.Instance.levelParticle.level2, Vector3.zero, Quaternion.identity);
             }
@@ -2501,7 +2501,7 @@ namespace QuasaBex
                 string tempStr = "Exchange Button Notice Error (On Jump Animation)";
 
                 // The default text stays when the language is neither Korean nor English.
-                if (LanguageController.Instance.langs == Languages.KOREAN)
+                if (LanguageController.Instance.langs == Languages.Korean)
                 {
                     tempStr = LanguageController.Instance.playNotice.ButtonChange.Korean;
                 }
@@ -2523,7 +2523,7 @@ namespace QuasaBex
                 SoundManager.Instance.PlaySound(SoundManager.Instance.backOff);
                 string tempStr = "Back Off Notice Error (On Jump Animation)";
 
-                if (LanguageController.Instance.langs == Languages.KOREAN)
+                if (LanguageController.Instance.langs == Languages.Korean)
                 {
                     // The obstacle's distance is read before the plane's children are destroyed
                     // below. Destroy also takes effect only at the end of the frame.

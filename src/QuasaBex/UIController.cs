@@ -3090,7 +3090,7 @@ namespace QuasaBex
             LanguageController.Instance.TextByLanguage(charInfo.charName, chooseCharacterScript.CharacterName());
             charInfo.charImage.GetComponent<Image>().sprite = chooseCharacterScript.isImage;
             charInfo.charHeart.text = (chooseCharacterScript.Heart() + 1).ToString();
-            if (chooseCharacterScript.isType == Character.Type.Default)
+            if (chooseCharacterScript.isType == Character.CharacterType.Normal)
             {
                 subCategoryPanel.SetActive(false);
             }
@@ -3318,7 +3318,7 @@ namespace QuasaBex
             LanguageController.Instance.TextByLanguage(charInfo.charName, chooseCharacterScript.CharacterName());
             charInfo.charImage.GetComponent<Image>().sprite = chooseCharacterScript.isImage;
             charInfo.charHeart.text = (chooseCharacterScript.Heart() + 1).ToString();
-            if (chooseCharacterScript.isType == Character.Type.Default)
+            if (chooseCharacterScript.isType == Character.CharacterType.Normal)
             {
                 subCategoryPanel.SetActive(false);
             }
@@ -3756,8 +3756,8 @@ namespace QuasaBex
         {
             Image backgroundSaveFacebookButton = saveFacebookButton.GetComponent<Image>();
             Image backgroundLoadFacebookButton = loadFacebookButton.GetComponent<Image>();
-            Image backgroundSaveTwitterButton = saveFacebookButton.GetComponent<Image>();
-            Image backgroundLoadTwitterButton = loadFacebookButton.GetComponent<Image>();
+            Image backgroundSaveTwitterButton = saveTwitterButton.GetComponent<Image>();
+            Image backgroundLoadTwitterButton = loadTwitterButton.GetComponent<Image>();
 
             Color currentColorSaveFacebookButton = backgroundSaveFacebookButton.color;
             Color currentColorLoadFacebookButton = backgroundLoadFacebookButton.color;

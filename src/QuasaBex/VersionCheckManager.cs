@@ -7,7 +7,7 @@ namespace QuasaBex
 {
     public class VersionCheckManager : MonoBehaviour
     {
-        public static readonly string CURRENT_LANGUAGE_KEY = "TWENTYSEVENESEPTEMBER_CURRENT_LANGUAGE";
+        public static readonly string CURRENT_LANGUAGE_KEY = "SOLROTO_CURRENT_LANGUAGE";
 
         public static string GoogleplayURL = string.Empty;
         public static string AppstoreURL = string.Empty;
@@ -199,7 +199,7 @@ namespace QuasaBex
             string url = string.Empty;
 
 #if UNITY_ANDROID
-            url = GoogleplayURL;
+            url = AppInfo.Instance.GooglePlayLink;
 #endif
             Application.OpenURL(url);
         }

@@ -1416,7 +1416,7 @@ public class NetworkGameManager : Photon.PunBehaviour
                 }
                 else if (round1MapName == "Zigzag")
                 {
-                    if (round1Record < NetworkRecordManager.Instance.NetworkNormalRecord)
+                    if (round1Record < NetworkRecordManager.Instance.NetworkZigzagRecord)
                     {
                         NetworkRecordManager.Instance.NewRecordNetworkZigzag(round1Record);
                         NetworkUIController.Instance.round1NewRecord.SetActive(true);
@@ -1424,7 +1424,7 @@ public class NetworkGameManager : Photon.PunBehaviour
                 }
                 else if (round1MapName == "FourColor")
                 {
-                    if (round1Record < NetworkRecordManager.Instance.NetworkNormalRecord)
+                    if (round1Record < NetworkRecordManager.Instance.NetworkFourColorRecord)
                     {
                         NetworkRecordManager.Instance.NewRecordNetworkFourColor(round1Record);
                         NetworkUIController.Instance.round1NewRecord.SetActive(true);
@@ -1456,7 +1456,7 @@ public class NetworkGameManager : Photon.PunBehaviour
                 }
                 else if (round2MapName == "Zigzag")
                 {
-                    if (round2Record < NetworkRecordManager.Instance.NetworkNormalRecord)
+                    if (round2Record < NetworkRecordManager.Instance.NetworkZigzagRecord)
                     {
                         NetworkRecordManager.Instance.NewRecordNetworkZigzag(round2Record);
                         NetworkUIController.Instance.round2NewRecord.SetActive(true);
@@ -1464,7 +1464,7 @@ public class NetworkGameManager : Photon.PunBehaviour
                 }
                 else if (round2MapName == "FourColor")
                 {
-                    if (round2Record < NetworkRecordManager.Instance.NetworkNormalRecord)
+                    if (round2Record < NetworkRecordManager.Instance.NetworkFourColorRecord)
                     {
                         NetworkRecordManager.Instance.NewRecordNetworkFourColor(round2Record);
                         NetworkUIController.Instance.round2NewRecord.SetActive(true);
@@ -1496,7 +1496,7 @@ public class NetworkGameManager : Photon.PunBehaviour
                 }
                 else if (round3MapName == "Zigzag")
                 {
-                    if (round3Record < NetworkRecordManager.Instance.NetworkNormalRecord)
+                    if (round3Record < NetworkRecordManager.Instance.NetworkZigzagRecord)
                     {
                         NetworkRecordManager.Instance.NewRecordNetworkZigzag(round3Record);
                         NetworkUIController.Instance.round3NewRecord.SetActive(true);
@@ -1504,7 +1504,7 @@ public class NetworkGameManager : Photon.PunBehaviour
                 }
                 else if (round3MapName == "FourColor")
                 {
-                    if (round3Record < NetworkRecordManager.Instance.NetworkNormalRecord)
+                    if (round3Record < NetworkRecordManager.Instance.NetworkFourColorRecord)
                     {
                         NetworkRecordManager.Instance.NewRecordNetworkFourColor(round3Record);
                         NetworkUIController.Instance.round3NewRecord.SetActive(true);

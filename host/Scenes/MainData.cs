@@ -1,5 +1,5 @@
-// Game data the Main scene and its prefabs hold, in the plainest working form: a few characters per map
-// with their stats, the plane/coin/item/obstacle/scenery prefabs, map tuning and the animation clips.
+// Game data the Main scene and its prefabs hold, in the plainest working form: the plane/coin/item/obstacle/
+// scenery/map/shop prefabs, map tuning and the animation clips (the characters are PersistentScene's).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,11 +10,10 @@ namespace Host
 {
     public class MainData
     {
-        public const string DefaultCharacter = "Cube";   // Launcher.DefaultCharacter: owned from the first launch
         static MainData made;
         public static MainData Get() => made ??= new MainData();   // prefabs never go, so one set serves every load
 
-        public readonly GameObject[] Planes, NormalChars, NormalUniques, ZigzagChars, ZigzagUniques, FourChars, FourUniques, Tickets, Maps, Categories;
+        public readonly GameObject[] Planes, Tickets, Maps, Categories;
         public readonly GameObject Coin, FreeChest, NormalCard, Crown, Exchange, BackOffObstacle, Block, BackstepParticle, ChangeParticle;
         public readonly ObstacleManager.Item[] ObstacleLevels;
         public readonly GameObject[] CoinShop, PointShop, DiamondShop;
@@ -28,14 +27,6 @@ namespace Host
         MainData()
         {
             Planes = new[] { Plane("Red", Color.red), Plane("Blue", Color.blue), Plane("Green", Color.green), Plane("Yellow", Color.yellow) };
-            var C = Character.Category.Normal; var Z = Character.Category.Zigzag; var F = Character.Category.FourColor;
-            var N = Character.CharacterType.Normal; var U = Character.CharacterType.Unique;
-            NormalChars = new[] { Char("Cube", "큐브", N, C, "coin", 2, 2, 1), Char("Block", "블록", N, C, "obstacle", 2, 1, 2) };
-            NormalUniques = new[] { Char("Star", "별", U, C, "coin lucky", 3, 2, 2) };
-            ZigzagChars = new[] { Char("Shell", "조개", N, Z, "combo", 2, 0, 0) };
-            ZigzagUniques = new[] { Char("Crab", "게", U, Z, "combo time", 3, 1, 3) };
-            FourChars = new[] { Char("Prism", "프리즘", N, F, "time", 2, 2, 1) };
-            FourUniques = new[] { Char("Rainbow", "무지개", U, F, "time lucky", 3, 1, 3) };
 
             Coin = Item("Coin", typeof(Coin));
             FreeChest = Item("Free Chest", typeof(FreeChest));
@@ -100,37 +91,6 @@ namespace Host
 
         static GameObject Particle(string name) => SceneKit.Prefab(name + " Particle", typeof(ParticleSystem));
 
-        static GameObject Char(string en, string ko, Character.CharacterType type, Character.Category cat, string styles, int heart, int special, int amount)
-        {
-            var g = SceneKit.Prefab(en, typeof(MeshFilter), typeof(MeshRenderer), typeof(Character));
-            g.GetComponent<MeshFilter>().sharedMesh = new Mesh { name = en };
-            g.GetComponent<MeshRenderer>().sharedMaterial = new Material { name = en, color = type == Character.CharacterType.Unique ? Color.yellow : Color.white };
-            var c = g.GetComponent<Character>();
-            bool S(string s) => styles.Contains(s);
-            c.isType = type; c.mainCategory = cat; c.subCategory = cat;
-            c.englishName = en; c.koreanName = ko; c.englishNote = "A " + styles + " character"; c.koreanNote = ko + " 캐릭터";
-            c.isImage = new Sprite { name = en };
-            c.isStyle = new Character.Style { coin = S("coin"), obstacle = S("obstacle"), time = S("time"), combo = S("combo"), lucky = S("lucky") };
-            c.heart = heart; c.specialType = special;
-            if (special == 1) { c.deleteObstacle = amount; c.deleteObstacleCount = 10; }
-            if (special == 2) c.chargeTime = amount;
-            c.multiplayAbility = new Character.MultiplayAbility { attackType = (AttackType)(1 + en.Length % 4), attackedStopTime = 1f, attackedStopTimeIncrease = 0.1f, hiddenBlindTime = 1f, hiddenBlindTimeIncrease = 0.1f, itemAvailableCount = 2 };
-            // Only the stats of the character's own styles are set (Character.Reset zeroes the others).
-            c.levelUp = new Character.LevelUp
-            {
-                addDeleteObstacle = new Character.LevelUp.AddDeleteObstacle { level = new[] { 5, 10 } },
-                addPlaneDeleteObstacle = new Character.LevelUp.AddPlaneDeleteObstacle { addAmount = 2, level = new[] { 3, 7 } },
-                heart = new Character.LevelUp.Heart { level = new[] { 5, 10 } },
-                coinUp = new Character.LevelUp.CoinUp { level = new[] { 3, 6, 9 } },
-                coinFrequency = S("coin") ? 0.02f : 0,
-                obstacleFrequency = S("obstacle") ? -0.005f : 0, obstacleFrequencyIncrease = S("obstacle") ? -0.001f : 0, maxObstacleFrequency = S("obstacle") ? -0.01f : 0,
-                destroyTimeIncreasePersent = S("time") ? 0.02f : 0, totalTimeToDestroyPlane = S("time") ? 0.5f : 0,
-                maximumTimeToComboDelay = S("combo") ? 0.02f : 0, increaseComboTime = S("combo") ? 0.005f : 0,
-                chestProbabilities = S("lucky") ? 0.1f : 0, normalCardProbabilities = S("lucky") ? 0.002f : 0,
-            };
-            return g;
-        }
-
         // The map tuning and tables of the scene's GameManager.
         public void Fill(GameManager gm)
         {
@@ -146,19 +106,7 @@ namespace Host
             gm.normalColor = Color.white; gm.uniqueColor = Color.yellow;
         }
 
-        static CharacterManager.Characters L(GameObject[] g) => new CharacterManager.Characters { characters = g };
-
         // Data the DontDestroyOnLoad managers hold; given to whichever instance is live.
-        public void Fill(CharacterManager cm)
-        {
-            cm.normalMap = new CharacterManager.NormalMap { normal = L(NormalChars), unique = L(NormalUniques) };
-            cm.zigzagMap = new CharacterManager.ZigzagMap { normal = L(ZigzagChars), unique = L(ZigzagUniques) };
-            cm.fourColorMap = new CharacterManager.FourColorMap { normal = L(FourChars), unique = L(FourUniques) };
-            cm.totalCharacter ??= new CharacterManager.Total();
-            cm.getTotalCharacter ??= new CharacterManager.GetTotal();
-            cm.uniqueLevelFrequency = 0.1f; cm.numberOfCoinsToOpenChest = 100;
-            cm.RefreshCharacterList();
-        }
         public void Fill(PlaneManager pm) => pm.plane = Planes;
         public void Fill(ObstacleManager om) { om.level = ObstacleLevels; om.networkObstacle ??= new[] { Exchange, BackOffObstacle }; }
         public void Fill(ItemManager im) { im.normalCard = NormalCard; im.highScorePrefab = Crown; }
@@ -167,7 +115,6 @@ namespace Host
             sm.coin = new ShopManager.Items { items = CoinShop.ToList() };
             sm.point = new ShopManager.Items { items = PointShop.ToList() };
             sm.rainbowDiamond = new ShopManager.Items { items = DiamondShop.ToList() };
-            sm.needPoint = new ShopManager.Point { transPoint = 100, chestPoint = new[] { 100, 200, 300, 400, 500 }, dice = 500, goldDice = 1000, normalCard = 500, goldCard = 1000, characterBox = 1000, rainbowBox = 1, rainbowCharacterBox = 2, popgun = 100 };
         }
         public void Fill(EnvironmentManager em) { em.environmentPrefabs = Scenery; em.backgroundEnvironment = Background; em.secondBgEnvironment = SecondBackground; em.zPosDistance = 4; }
     }

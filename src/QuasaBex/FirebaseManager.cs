@@ -162,8 +162,8 @@ namespace QuasaBex
                 {
                     foreach (GameObject character in list)
                     {
-                        string name = character.GetComponent<Character>().englishName;
-                        data[name] = PlayerPrefs.GetInt(name);
+                        string englishName = character.GetComponent<Character>().englishName;
+                        data[englishName] = PlayerPrefs.GetInt(englishName);
                     }
                 }
             }

@@ -228,11 +228,13 @@ namespace UnityEngine
                 if (m == null) continue;
                 found = true;
                 var ps = m.GetParameters();
-                Call(b, m, ps.Length == 0 ? new object[0] : new[] { value ?? (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) });
+                var arg = value != null && ps.Length == 1 && !ps[0].ParameterType.IsInstanceOfType(value) && Numeric(value.GetType()) && Numeric(ps[0].ParameterType) ? Convert.ChangeType(value, ps[0].ParameterType) : value;
+                Call(b, m, ps.Length == 0 ? new object[0] : new[] { arg ?? (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) });
             }
             if (!found && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + name + " has no receiver!");
         }
-        static bool Fits(Type t, object v) => v == null ? !t.IsValueType : t.IsInstanceOfType(v);
+        static bool Fits(Type t, object v) => v == null ? !t.IsValueType : t.IsInstanceOfType(v) || Numeric(t) && Numeric(v.GetType());
+        static bool Numeric(Type t) => t == typeof(int) || t == typeof(float) || t == typeof(double) || t == typeof(long);
 
         // ---- coroutines ----
         internal static void Step(Coroutine c)

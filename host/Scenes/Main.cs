@@ -1,0 +1,173 @@
+// The Main scene as its scene file would hold it: the managers, the run (player, planes, camera, scenery),
+// the UI the code drives, and the menus (characters, maps, shop, chests). The data is in MainData.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using QuasaBex;
+
+namespace Host
+{
+    public static class MainScene
+    {
+        public static void Build()
+        {
+            var d = MainData.Get();
+            var roots = new List<GameObject>();
+            GameObject Root(string name, params Type[] t) { var g = SceneKit.Make(name, null, t); roots.Add(g); return g; }
+            // DontDestroyOnLoad managers: Launcher's (PersistentScene) when the game came through it, else made
+            // here first (GameManager.Awake reads SoundManager); the live one of each gets the Main scene's data.
+            T Keep<T>() where T : Component { var live = Player.Find<T>(); return live ? live : Root(typeof(T).Name, typeof(T)).GetComponent<T>(); }
+            PersistentScene.Ensure();
+            Keep<AdMobManager>();
+            Keep<ScreenshotSharer>();
+            d.Fill(Keep<ItemManager>());
+            d.Fill(Keep<ShopManager>());
+            d.Fill(Keep<PlaneManager>());
+            d.Fill(Keep<ObstacleManager>());
+
+            // Scene managers (before "First Plane": GameManager.Awake sets the play type its OnEnable reads).
+            d.Fill(Root("Game Manager", typeof(GameManager)).GetComponent<GameManager>());
+            Root("Language Controller", typeof(LanguageController));
+            var cam = Root("Main Camera", typeof(Camera), typeof(CameraController));
+            cam.tag = "MainCamera";
+            cam.transform.position = new Vector3(-10, 14, -10);
+            cam.transform.rotation = Quaternion.Euler(40, 45, 0);
+            cam.GetComponent<Camera>().orthographic = true;
+            cam.GetComponent<Camera>().orthographicSize = 12;
+            var em = Root("Environment Manager", typeof(EnvironmentManager)).GetComponent<EnvironmentManager>();
+            d.Fill(em);
+            em.mainCam = cam;
+
+            // The run: "First Plane" (outside the plane parent) and "Parent Player"/"Player" standing above it.
+            var first = Root("First Plane", typeof(MeshRenderer), typeof(BoxCollider), typeof(Rigidbody), typeof(PlaneController));
+            first.GetComponent<MeshRenderer>().sharedMaterial = new Material { name = "First Plane", color = Color.gray };
+            first.GetComponent<Rigidbody>().isKinematic = true;
+            var parentPlayer = Root("Parent Player", typeof(Rigidbody));
+            parentPlayer.transform.position = new Vector3(0, 0.55f, 0);
+            parentPlayer.GetComponent<Rigidbody>().isKinematic = true;
+            // The body's box sits on the parent's pivot (a box collider here has no centre offset).
+            var body = SceneKit.Make("Body", parentPlayer.transform, typeof(BoxCollider));
+            body.transform.localPosition = new Vector3(0, 0.25f, 0);
+            body.transform.localScale = Vector3.one * 0.5f;
+            var playerGo = SceneKit.Make("Player", parentPlayer.transform, typeof(MeshFilter), typeof(MeshRenderer), typeof(Animator), typeof(PlayerController));
+            playerGo.transform.localPosition = new Vector3(0, 0.25f, 0);
+            playerGo.transform.localScale = Vector3.one * 0.5f;
+            var pc = playerGo.GetComponent<PlayerController>();
+            pc.firstPlane = first; pc.coinPrefab = d.Coin; pc.parentPlayer = parentPlayer;
+            pc.parentPlane = Root("Parent Plane");
+            pc.parentEnvironment = Root("Parent Environment");
+            pc.parentEnvironmentPrefabs = Root("Parent Environment Prefabs");
+            pc.chestTicket1 = d.Tickets[0]; pc.chestTicket2 = d.Tickets[1]; pc.chestTicket3 = d.Tickets[2]; pc.chestTicket4 = d.Tickets[3]; pc.chestTicket5 = d.Tickets[4];
+            pc.freeChest = d.FreeChest; pc.backstepParticlePrefab = d.BackstepParticle; pc.buttonChangeParticlePrefab = d.ChangeParticle;
+            pc.playerAnimator = playerGo.GetComponent<Animator>();
+            pc.playerAnimator.clips.AddRange(new[] { d.Jump, d.WrongPlane, d.ButtonChange });
+            pc.jumpAnimation = d.Jump; pc.wrongplaneAnimation = d.WrongPlane; pc.buttonChangeAnimation = d.ButtonChange;
+            pc.failColor = Color.red; pc.maxCreateEnvironment = 3;
+            Objs(pc, parentPlayer.transform, typeof(ParticleSystem), "particleBoom particleJump particleItem particleUniversal particleMisfire particleHighScore");
+
+            // The UI the code drives.
+            var canvas = Root("Canvas").transform;
+            var ui = Root("UI Controller", typeof(UIController)).GetComponent<UIController>();
+            GameObject Ui(string name, Transform parent, params Type[] t) => SceneKit.Make(name, parent, t);
+            var touch = Ui("Touch Buttons", canvas);
+            ui.touchButtons = touch;
+            ui.canvasTwoButton = Ui("Two Buttons Panel", touch.transform);
+            ui.canvasFourButton = Ui("Four Buttons Panel", touch.transform);
+            Objs(pc, ui.canvasTwoButton.transform, typeof(Image), "notReversalLeftButton reversalLeftButton notReversalRightButton reversalRightButton notReversalLeftLine reversalLeftLine notReversalRightLine reversalRightLine");
+            Objs(pc, ui.canvasFourButton.transform, typeof(Image), "leftFirstButton leftSecondButton rightFirstButton rightSecondButton leftFirstLine leftSecondLine rightFirstLine rightSecondLine");
+            ui.startUI = Ui("Start Panel", canvas);
+            ui.playUI = Ui("Play Panel", canvas);
+            ui.playing = Ui("Playing Panel", ui.playUI.transform);
+            var play = ui.playing.transform;
+            ui.coin = Ui("coin", Ui("Coin Panel", play, typeof(Animator)).transform, typeof(Text)).GetComponent<Text>();
+            ui.heartPanel = Ui("Heart Panel", play, typeof(Animator));
+            ui.heartAmountText = Ui("heartAmountText", ui.heartPanel.transform, typeof(Text)).GetComponent<Text>();
+            ui.specialBtn = Ui("Special Button", play, typeof(Image), typeof(Animator));
+            ui.specialAmountText = Ui("specialAmountText", ui.specialBtn.transform, typeof(Text)).GetComponent<Text>();
+            ui.specialBtn.GetComponent<Animator>().clips.Add(d.SpecialButton);
+            ui.destroyTimer = Ui("Time Slider", play, typeof(Slider)).GetComponent<Slider>();
+            ui.redAlertPanel = Ui("Red Alert Panel", canvas);
+            ui.pausedPanel = Ui("Paused Panel", canvas);
+            ui.emblem = Ui("Emblem", canvas, typeof(Animator));
+            ui.emblem.GetComponent<Animator>().clips.AddRange(new[] { d.OpeningTitle, SceneKit.Clip("ClosingTitle", 0.5f) });
+            ui.openingTitle = d.OpeningTitle; ui.closingLanguages = d.ClosingLanguages; ui.specialButtonClip = d.SpecialButton;
+            ui.gameOverUI = Ui("Game Over Panel", canvas, typeof(Animator));
+            ui.gameOverUI.GetComponent<Animator>().clips.Add(SceneKit.Clip("OpeningGameOver", 0.5f));
+            ui.resultCoinPanel = Ui("Result Coin Panel", ui.gameOverUI.transform);
+            ui.completeResultCoinPanel = Ui("Complete Result Coin Panel", ui.gameOverUI.transform);
+            ui.gameoverChest = Ui("Result Chest Button", ui.gameOverUI.transform);
+            ui.gameoverPresentChest = Ui("Free Chest", ui.gameOverUI.transform);
+            ui.powerButtonPanel = Ui("Power Off Panel", canvas, typeof(Animator), typeof(PowerOffAnimationEvent));
+            ui.powerButtonPanel.GetComponent<Animator>().clips.AddRange(new[] { SceneKit.Clip("OpeningCheckPowerOff", 0.3f), SceneKit.Clip("ClosingCheckPowerOff", 0.3f, (0.3f, "DisableThisObject")) });
+            // Pause: the option panel's clips answer OptionAnimationEvent; it runs on unscaled time (it sets timeScale 0).
+            ui.optionButtonPanel = Ui("Option Button Panel", canvas, typeof(Animator), typeof(OptionAnimationEvent));
+            var optionAnim = ui.optionButtonPanel.GetComponent<Animator>();
+            optionAnim.updateMode = AnimatorUpdateMode.UnscaledTime;
+            optionAnim.clips.AddRange(new[] { SceneKit.Clip("OpeningOption", 0.3f, (0.3f, "OpeningOptionEvent")), SceneKit.Clip("ClosingOption", 0.3f, (0.3f, "ClosingOptionEvnet")) });
+            var oae = ui.optionButtonPanel.GetComponent<OptionAnimationEvent>();
+            oae.pauseButton = Ui("Pause Button", play, typeof(Image));
+            oae.pausedPanel = ui.pausedPanel; oae.parentPlane = pc.parentPlane; oae.playing = ui.playing; oae.touchButtons = touch;
+            oae.play = new Sprite { name = "Play" }; oae.pause = new Sprite { name = "Pause" };
+            Objs(ui, canvas, typeof(Image), "upperStart upperPlay underPlay playingSliderBackgound mapButtonBackground startButtonBackground goldBackground pointBackground rainbowDiamondBackground shopBgColor charBgColor optionBgColor uniqueChangerButton normalChangerButton sharerTexture2d soundBtn musicBtn optionSoundBtn optionMusicBtn saveFacebookButton saveTwitterButton loadFacebookButton loadTwitterButton infoBackground");
+            ui.initialParent = Root("Initial Parent");
+            ui.characterInfoPanel = Ui("Character Info Panel", canvas);
+            ui.charInfo = new UIController.CharacterInfomation
+            {
+                charInfoSize = Ui("charInfoSize", ui.characterInfoPanel.transform, typeof(ContentSizeFitter)),
+                charInfoPanelSize = Ui("charInfoPanelSize", ui.characterInfoPanel.transform, typeof(ContentSizeFitter)),
+                categoryType = Ui("categoryType", ui.characterInfoPanel.transform, typeof(ContentSizeFitter)),
+                charImage = Ui("charImage", ui.characterInfoPanel.transform, typeof(Image)),
+            };
+
+            // After-run chests: the earned chest and the free present chest.
+            ui.chestUI = Ui("Chest Window", canvas);
+            ui.chest = Ui("Chest", ui.chestUI.transform, typeof(Chest));
+            ui.presentChest = Ui("Present Chest", ui.chestUI.transform, typeof(PresentChest));
+            ui.chest.SetActive(false); ui.presentChest.SetActive(false); ui.chestUI.SetActive(false);
+            var ms = Root("Message Manager", typeof(MessageManager)).GetComponent<MessageManager>();
+            ms.levelUpWindow = Ui("Level Up Window", canvas);
+
+            // Menus: character list, map list, shop.
+            var cc = Root("Characters Controller", typeof(CharactersController)).GetComponent<CharactersController>();
+            cc.categorys = d.Categories;
+            cc.normal = new CharactersController.Characters(); cc.zigzag = new CharactersController.Characters(); cc.fourColor = new CharactersController.Characters();
+            cc.parentCharacters = Root("Parent Characters"); cc.parentCategorys = Root("Parent Categorys"); cc.environment = Root("Character List Environment");
+            cc.upper = Ui("Upper", cc.transform, typeof(SpriteRenderer));
+            cc.chooseButton = LockCheck("Choose Button", canvas);
+            cc.cgcenterPoint = new Vector3(0, 4, 0); cc.centerPoint = Vector3.zero;
+            foreach (var n in new[] { "characterName", "characterNote", "characterLevel" }) Set(cc, n, Ui(n, cc.transform, typeof(TextMesh), typeof(MeshRenderer)));
+            var mc = Root("Map Controller", typeof(MapController)).GetComponent<MapController>();
+            mc.maps = d.Maps; mc.parentMap = Root("Parent Map"); mc.mapChooseButton = LockCheck("Map Choose Button", canvas);
+            mc.unlockColor = Color.white; mc.lockColor = Color.gray; mc.selectColor = Color.yellow;
+            var sc = Root("Shop Controller", typeof(ShopController)).GetComponent<ShopController>();
+            sc.shopCategorys = new[] { "Coin", "Point", "Rainbow Diamond" }.Select(n => { var g = SceneKit.Prefab(n + " Shop", typeof(ShopCategoryController)); g.GetComponent<ShopCategoryController>().categoryName = n; return g; }).ToArray();
+            sc.parentItems = Root("Parent Items"); sc.parentCategorys = Root("Parent Shop Categorys");
+            sc.buyButtonBackground = Ui("Buy Button", canvas, typeof(Image));
+            sc.unlockBtn = Color.white; sc.lockBtn = Color.gray;
+
+            SceneKit.Fill(roots.ToArray());
+        }
+
+        // A button whose "Lock" and "Check" children the menus tint.
+        static GameObject LockCheck(string name, Transform parent)
+        {
+            var g = SceneKit.Make(name, parent, typeof(Image));
+            SceneKit.Make("Lock", g.transform, typeof(Image));
+            SceneKit.Make("Check", g.transform, typeof(Image));
+            return g;
+        }
+
+        // One child per named field, with that component, assigned to the field.
+        static void Objs(Component owner, Transform parent, Type component, string fields)
+        {
+            foreach (var f in fields.Split(' ', StringSplitOptions.RemoveEmptyEntries)) Set(owner, f, SceneKit.Make(f, parent, component));
+        }
+        static void Set(Component owner, string field, GameObject g)
+        {
+            var f = owner.GetType().GetField(field) ?? throw new MissingFieldException(owner.GetType().Name, field);
+            f.SetValue(owner, f.FieldType == typeof(GameObject) ? g : (object)g.GetComponent(f.FieldType));
+        }
+    }
+}

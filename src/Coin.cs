@@ -1,0 +1,44 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// On the coin prefab: marks its plane "COIN" for the landing check, falls away when its plane is
+/// gone and turns in place, as the other pickups do.
+/// </summary>
+public class Coin : MonoBehaviour
+{
+    private const string item = "COIN";
+    void Start()
+    {
+        StartCoroutine(ParentPlaneSetting());
+    }
+
+    IEnumerator ParentPlaneSetting() //null 되어서 못가져오는경우가 있어서 강제 코루틴 실행
+    {
+        while (gameObject.transform.parent.gameObject == null)
+        {
+            yield return null;
+        }
+
+        var parentPlane = gameObject.transform.parent.gameObject.GetComponent<PlaneController>();
+        parentPlane.onPlane = item;
+    }
+
+    private void Update()
+    {
+        Ray ray = new Ray(transform.position, Vector3.down);
+        RaycastHit hit;
+
+        // With nothing within 3 units below, the coin falls at 5 units/s and is removed after one
+        // second.
+        if (Physics.Raycast(ray, out hit, 3.0f) == false)
+        {
+            GetComponent<Rigidbody>().isKinematic = false;
+            GetComponent<Rigidbody>().velocity = Vector3.down * 5.0f;
+            Destroy(gameObject, 1.0f);
+        }
+        // 90 degrees per second makes one full turn every 4 seconds at any frame rate.
+        transform.RotateAround(transform.position, Vector3.up, Time.deltaTime * 90.0f);
+    }
+}

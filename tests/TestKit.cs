@@ -1,0 +1,86 @@
+// Shared test helper: a fresh engine with its own save files, the host's scenes, typed commands, and the
+// stand-in servers (stubs/Servers) run in this process on free loopback ports.
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using Host;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    public static class TestKit
+    {
+        static string servers;   // base URL of the shared stand-in HTTP server (started on first use)
+
+        public static int FreePort()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        // the stand-in HTTP server on that port (it runs until the test process ends)
+        public static void StartHttp(int port) => global::Servers.HttpStandIn.Start(port);
+
+        public static string ServersUrl()
+        {
+            if (servers != null) return servers;
+            int http = FreePort(), game = FreePort();
+            StartHttp(http);
+            global::Servers.GameServer.Start(game);
+            Environment.SetEnvironmentVariable("PHOTON_SERVER", "127.0.0.1:" + game);
+            return servers = "http://127.0.0.1:" + http;
+        }
+
+        // A fresh engine: its own PlayerPrefs and cloud-save files, requests sent to wwwBase (default: the
+        // stand-in servers), Random seeded, the host's scenes registered. Nothing loaded yet.
+        public static void Fresh(string wwwBase = null, int seed = 1)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "quasabex-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(dir, "playerprefs.txt"));
+            Environment.SetEnvironmentVariable("FIREBASE_DATABASE_FILE", Path.Combine(dir, "firebase-db.json"));
+            Environment.SetEnvironmentVariable("RELEASE_VERSION", null);
+            Environment.SetEnvironmentVariable("UNITY_WWW_BASE", wwwBase ?? ServersUrl());
+            Debug.Quiet = true;
+            Player.Reset();
+            UnityEngine.Random.InitState(seed);
+            Program.Setup();
+        }
+
+        // Fresh, then the game starts (Launcher)
+        public static void Launch(string wwwBase = null) { Fresh(wwwBase); Player.Load("Launcher"); }
+
+        // the game starts again on the same device (same saves)
+        public static void Relaunch() { Player.Reset(); Program.Setup(); Player.Load("Launcher"); }
+
+        // typed commands, one a line, as the host reads them; returns what they printed
+        public static string Run(string commands)
+        {
+            var output = new StringWriter();
+            foreach (var line in commands.Split('\n')) Program.Execute(line, output);
+            return output.ToString();
+        }
+
+        public static bool Active(string name) => Player.Objects.Any(g => g.name == name && g.activeInHierarchy);
+
+        public static T Find<T>() where T : Component => Player.Find<T>();
+
+        // what the engine printed (Application.OpenURL, SDK stand-ins) while the action ran
+        public static string Console(Action action)
+        {
+            var old = System.Console.Out;
+            var output = new StringWriter();
+            System.Console.SetOut(output);
+            try { action(); } finally { System.Console.SetOut(old); }
+            return output.ToString();
+        }
+    }
+}

@@ -125,9 +125,10 @@ namespace Host
             ui.chestUI = Ui("Chest Window", canvas);
             ui.chest = Ui("Chest", ui.chestUI.transform, typeof(Chest));
             ui.presentChest = Ui("Present Chest", ui.chestUI.transform, typeof(PresentChest));
-            ui.chest.SetActive(false); ui.presentChest.SetActive(false); ui.chestUI.SetActive(false);
+            foreach (var g in new[] { ui.chest, ui.presentChest, ui.chestUI, ui.redAlertPanel, ui.characterInfoPanel }) g.SetActive(false);
             var ms = Root("Message Manager", typeof(MessageManager)).GetComponent<MessageManager>();
             ms.levelUpWindow = Ui("Level Up Window", canvas);
+            ms.levelUpWindow.SetActive(false);
 
             // Menus: character list, map list, shop.
             var cc = Root("Characters Controller", typeof(CharactersController)).GetComponent<CharactersController>();

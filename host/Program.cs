@@ -79,9 +79,9 @@ namespace Host
             int dot = target.LastIndexOf('.');
             string type = dot > 0 ? target.Substring(0, dot) : null, name = target.Substring(dot + 1);
             var found = Player.Objects.OrderBy(g => g.activeInHierarchy ? 0 : 1).SelectMany(g => g.GetComponents<MonoBehaviour>())
-                .Where(c => type == null || c.GetType().Name == type || c.GetType().FullName == type)
+                .Where(c => type == null || c.GetType().Name == type || c.GetType().FullName == type || c.name == type)
                 .SelectMany(c => c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-                    .Where(m => m.Name == name && m.DeclaringType.Assembly != typeof(GameObject).Assembly && Fits(m, args.Length))
+                    .Where(m => m.Name == name && (m.DeclaringType.Assembly != typeof(GameObject).Assembly || c.name == type) && Fits(m, args.Length))
                     .Select(m => (c, m)))
                 .FirstOrDefault();
             if (found.m == null) { output.WriteLine("error: no public method " + target + " with " + args.Length + " argument(s) in the scene"); return; }

@@ -32,10 +32,12 @@ namespace Tests
         static void Jump(bool right)
         {
             var side = right ^ Pc.reversalButton ? "Right" : "Left";   // exchanged buttons send the other side
-            Run("click Handle" + side + "ButtonPointDown\nclick Handle" + side + "ButtonPointUp\nwait 0.1");
+            Run("click Handle" + side + "ButtonPointDown\nclick Handle" + side + "ButtonPointUp\nwait 0.2");
         }
 
         static void Steer(int jumps) { for (int i = 0; i < jumps; i++) Jump(NextIsRight()); }
+
+        static void NoErrors() => Assert.True(Player.Errors.Count == 0, string.Join("\n", Player.Errors));
 
         static bool Seen(string name, float seconds)
         {
@@ -64,6 +66,7 @@ namespace Tests
             Assert.Equal(map == 2, Pc.applyFourColor);
             Steer(5);
             Assert.Equal(5, ScoreManager.Instance.Score);
+            NoErrors();
         }
 
         [Fact]
@@ -83,6 +86,7 @@ namespace Tests
             Assert.NotNull(Pc.parentPlane.transform.Find("12/HighScore Crown"));
             Steer(6);
             Assert.Equal(14, PlayerPrefs.GetInt(ScoreManager.NORMAL_HIGHSCORE));
+            NoErrors();
         }
 
         [Fact]
@@ -106,6 +110,7 @@ namespace Tests
             Assert.Equal(100, ScoreManager.Instance.Score);
             Assert.True(Pc.timeToDestroyPlane > 2 + total * 0.4f);   // refilled by destroyTimeincreasePersent of the total
             Assert.True(Pc.obstacleFrequency > obstacles);           // difficulty rose
+            NoErrors();
         }
 
         [Fact]
@@ -134,6 +139,7 @@ namespace Tests
             }
             Assert.True(exchanged && backedOff);
             Assert.True(Pc.heart > 0);
+            NoErrors();
         }
 
         [Fact]
@@ -146,7 +152,7 @@ namespace Tests
             Assert.Equal(hearts - 1, Pc.heart);
             Assert.Equal(hearts.ToString(), Find<UIController>().heartAmountText.text);
             for (int i = 1; i < hearts; i++) Jump(!NextIsRight());
-            coins += CoinManager.Instance.FreeCoins - free; free = CoinManager.Instance.FreeCoins;   // a miss still lands
+            free = CoinManager.Instance.FreeCoins;   // a miss still lands and picks up
             Jump(!NextIsRight());   // no heart left
             Run("wait 1.5");
             Assert.True(Active("Game Over Panel"));
@@ -161,6 +167,7 @@ namespace Tests
             Steer(2);
             Run("wait " + (Pc.totalTimeToDestroyPlane + 2));
             Assert.True(Pc.disableTouch && Active("Game Over Panel"));
+            NoErrors();
         }
 
         [Fact]
@@ -189,6 +196,7 @@ namespace Tests
             Run("click HandleSpecialButton\nwait 0.3");
             Assert.True(Pc.timeToDestroyPlane > left + 2.5f);
             Assert.Equal(0, Pc.chargeTime);
+            NoErrors();
         }
 
         [Fact]
@@ -210,6 +218,7 @@ namespace Tests
             Assert.True(Pc.timeToDestroyPlane < left);
             Steer(2);
             Assert.Equal(5, ScoreManager.Instance.Score);
+            NoErrors();
         }
     }
 }

@@ -16,6 +16,7 @@ namespace Tests
     public static class TestKit
     {
         static string servers;   // base URL of the shared stand-in HTTP server (started on first use)
+        static string dir;       // this test's save files (the previous test's are removed)
 
         public static int FreePort()
         {
@@ -43,7 +44,8 @@ namespace Tests
         // stand-in servers), Random seeded, the host's scenes registered. Nothing loaded yet.
         public static void Fresh(string wwwBase = null, int seed = 1)
         {
-            string dir = Path.Combine(Path.GetTempPath(), "quasabex-tests", Guid.NewGuid().ToString("N"));
+            if (dir != null) try { Directory.Delete(dir, true); } catch (IOException) { }
+            dir = Path.Combine(Path.GetTempPath(), "quasabex-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(dir, "playerprefs.txt"));
             Environment.SetEnvironmentVariable("FIREBASE_DATABASE_FILE", Path.Combine(dir, "firebase-db.json"));

@@ -29,7 +29,7 @@ namespace Host
 
             // Scene managers (before "First Plane": GameManager.Awake sets the play type its OnEnable reads).
             d.Fill(Root("Game Manager", typeof(GameManager)).GetComponent<GameManager>());
-            Root("Language Controller", typeof(LanguageController));
+            var labels = Root("Language Controller", typeof(LanguageController));
             var cam = Root("Main Camera", typeof(Camera), typeof(CameraController));
             cam.tag = "MainCamera";
             cam.transform.position = new Vector3(-10, 14, -10);
@@ -148,7 +148,9 @@ namespace Host
             sc.buyButtonBackground = Ui("Buy Button", canvas, typeof(Image));
             sc.unlockBtn = Color.white; sc.lockBtn = Color.gray;
 
+            CashScene.Build(ui);
             SceneKit.Fill(roots.ToArray());
+            foreach (Transform t in labels.transform) t.gameObject.SetActive(false);   // its labels sit in the menus, closed at start
         }
 
         // A button whose "Lock" and "Check" children the menus tint.

@@ -1,0 +1,85 @@
+// Main scene: the cash window's IAP buttons (M18) and the Facebook-linked cloud save/load (M19), resumed at launch (L5).
+using System;
+using System.IO;
+using Firebase.Database;
+using QuasaBex;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+using static Tests.TestKit;
+
+namespace Tests
+{
+    public class CashTests
+    {
+        const string Db = "FIREBASE_DATABASE_FILE";
+
+        // a device's first launch (language), then a later one: Start opens Main. cloud: the database it shares.
+        static void ToMain(string cloud = null)
+        {
+            Launch();
+            if (cloud != null) File.WriteAllText(Environment.GetEnvironmentVariable(Db), cloud);
+            Run("wait 3.5\nclick SelectEnglish\nwait 6");
+            Relaunch();
+            Run("wait 4\nclick StartButton\nwait 2.5");
+            Assert.Equal("Main", Player.CurrentScene);
+        }
+
+        [Fact]
+        public void M18_CashWindow_PurchasesAnswerUnpaid_OnlyAPaidOneGrantsDiamondsAndAdsPass()
+        {
+            ToMain();
+            Run("click HandleEnterCashWindow\nwait 0.5");
+            Assert.True(Active("Cash Window"));
+            Assert.False(Active("Ads Pass On"));
+            var said = Console(() => Run("click \"Diamond 6 Button.PurchaseProduct\"\nclick \"Ads Pass Button.PurchaseProduct\""));
+            Assert.Contains("rainbow_diamond_6 unpaid", said);
+            Assert.Equal(0, RainbowDiamondManager.Instance.RainbowDiamonds);
+            Assert.False(AdsPassManager.Instance.AdsPass());
+
+            Store.PayNextPurchase();
+            Run("click \"Diamond 12 Button.PurchaseProduct\"\nclick \"Diamond 1 Button.PurchaseProduct\"");
+            Assert.Equal(12, RainbowDiamondManager.Instance.RainbowDiamonds);
+            Assert.Equal(12, PlayerPrefs.GetInt("RAINBOWDIAMONDS"));
+            Assert.True(AdsPassManager.Instance.AdsPass());
+            Run("click HandleExitCashWindow\nwait 0.6");
+            Assert.False(Active("Cash Window"));
+            Run("click HandleEnterCashWindow\nwait 0.5");
+            Assert.True(Active("Ads Pass On"));
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void M19_SaveThroughFacebook_LoadOnAnEmptyDevice_BringsCoinsAndCharactersBack_TheLinkResumesAtLaunch()
+        {
+            ToMain();
+            var nova = CharacterManager.Instance.normalMap.unique.characters[0].GetComponent<Character>();
+            Run("click CoinManager.AddCoins 500");
+            nova.Unlock();
+            Run("click HandleEnterDataMigration\nwait 0.5\nclick HandleSaveSNSAuthenticationAtFacebook\nwait 1");
+            Assert.True(Active("Authentication Success Window"));
+            Run("click HandleCloseAuthenticationSuccess\nwait 0.5");
+            Assert.Equal("Main", Player.CurrentScene);
+
+            ToMain(File.ReadAllText(Environment.GetEnvironmentVariable(Db)));   // another device, empty prefs, the same cloud
+            Assert.Equal(0, CoinManager.Instance.Coins);
+            Assert.Equal(0, PlayerPrefs.GetInt(nova.englishName));
+            Run("click HandleEnterDataMigration\nwait 0.5\nclick HandleLoadSNSAuthenticationAtFacebook\nwait 1");
+            Assert.Equal(500, CoinManager.Instance.Coins);
+            Assert.Equal(1, PlayerPrefs.GetInt(nova.englishName));
+            Assert.Contains(CharacterManager.Instance.getTotalCharacter.listUniqueCharacter, c => c.name == nova.englishName);
+            Run("click HandleCloseAuthenticationSuccess\nwait 0.5");
+            Assert.Equal("Launcher", Player.CurrentScene);
+
+            Relaunch();   // L5: the linked account signs in at launch; records keep the saved copy current
+            Run("wait 6");
+            Assert.True(FirebaseManager.Instance.inFirebase);
+            Assert.False(FirebaseManager.Instance.inUnityPlayer);
+            Assert.True(Active("StartButton"));
+            Run("click StartButton\nwait 2.5\nclick CoinManager.AddCoins 10");
+            string user = PlayerPrefs.GetString(FirebaseManager.FACEBOOK_AUTHENTICATION_ID_KEY);
+            Assert.Equal(510L, FirebaseDatabase.DefaultInstance.GetReference("users/" + user + "/item/COINS").GetValueAsync().Result.Value);
+            Assert.Empty(Player.Errors);
+        }
+    }
+}

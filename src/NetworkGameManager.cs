@@ -1000,7 +1000,7 @@ public class NetworkGameManager : Photon.PunBehaviour
 
         receivedEndMassage = false;
 
-        NetworkUIController.Instance.isCreatedPlayer = false;
+        isCreatedPlayer = onFirstPlaneOtherPlayer = false;
 
         NetworkUIController.Instance.mySlider.value = 0f;
         NetworkUIController.Instance.otherSlider.value = 0f;

@@ -283,6 +283,10 @@ public class NetworkManager : PunBehaviour {
         Debug.Log("Join Room Failed");
     }
 
+    public override void OnPhotonJoinRoomFailed(object[] codeAndMsg) {
+        NetworkUIController.Instance.HandleSmallMessage(NetworkUIController.Instance.alreadyCreated);
+    }
+
     public override void OnJoinedRoom() {
         NetworkGameManager.Instance.state = NetworkGameManager.State.Ready;
         NewGameEvent(NetworkGameManager.Instance.state);

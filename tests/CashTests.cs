@@ -1,7 +1,6 @@
 // Main scene: the cash window's IAP buttons (M18) and the Facebook-linked cloud save/load (M19), resumed at launch (L5).
 using System;
 using System.IO;
-using Firebase.Database;
 using QuasaBex;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -77,8 +76,7 @@ namespace Tests
             Assert.False(FirebaseManager.Instance.inUnityPlayer);
             Assert.True(Active("StartButton"));
             Run("click StartButton\nwait 2.5\nclick CoinManager.AddCoins 10");
-            string user = PlayerPrefs.GetString(FirebaseManager.FACEBOOK_AUTHENTICATION_ID_KEY);
-            Assert.Equal(510L, FirebaseDatabase.DefaultInstance.GetReference("users/" + user + "/item/COINS").GetValueAsync().Result.Value);
+            Assert.Contains("\"COINS\": 510", File.ReadAllText(Environment.GetEnvironmentVariable(Db)));
             Assert.Empty(Player.Errors);
         }
     }

@@ -97,8 +97,8 @@ namespace Host
             ui.gameOverUI.GetComponent<Animator>().clips.Add(SceneKit.Clip("OpeningGameOver", 0.5f));
             ui.resultCoinPanel = Ui("Result Coin Panel", ui.gameOverUI.transform);
             ui.completeResultCoinPanel = Ui("Complete Result Coin Panel", ui.gameOverUI.transform);
-            ui.gameoverChest = Ui("Result Chest Button", ui.gameOverUI.transform);
-            ui.gameoverPresentChest = Ui("Free Chest", ui.gameOverUI.transform);
+            ui.gameoverChest = Ui("Chest Button", ui.gameOverUI.transform);
+            ui.gameoverPresentChest = Ui("Present Chest Button", ui.gameOverUI.transform);
             ui.powerButtonPanel = Ui("Power Off Panel", canvas, typeof(Animator), typeof(PowerOffAnimationEvent));
             ui.powerButtonPanel.GetComponent<Animator>().clips.AddRange(new[] { SceneKit.Clip("OpeningCheckPowerOff", 0.3f), SceneKit.Clip("ClosingCheckPowerOff", 0.3f, (0.3f, "DisableThisObject")) });
             // Pause: the option panel's clips answer OptionAnimationEvent; it runs on unscaled time (it sets timeScale 0).
@@ -123,8 +123,12 @@ namespace Host
 
             // After-run chests: the earned chest and the free present chest.
             ui.chestUI = Ui("Chest Window", canvas);
-            ui.chest = Ui("Chest", ui.chestUI.transform, typeof(Chest));
-            ui.presentChest = Ui("Present Chest", ui.chestUI.transform, typeof(PresentChest));
+            ui.chest = Ui("Chest", ui.chestUI.transform, typeof(Chest), typeof(Animator));
+            ui.presentChest = Ui("Present Chest", ui.chestUI.transform, typeof(PresentChest), typeof(Animator));
+            var chest = ui.chest.GetComponent<Chest>();
+            chest.chestPrefabs = d.ChestBoxes.Take(6).ToArray(); chest.characterBoxPrefab = d.ChestBoxes[6]; chest.rainbowCharacterBoxPrefab = d.ChestBoxes[7];
+            ChestParts(chest, cam.transform, d, "Opening Chest");
+            SceneKit.Make("Free Chest", ChestParts(ui.presentChest.GetComponent<PresentChest>(), cam.transform, d, "Opening Present Chest").transform, typeof(MeshRenderer), typeof(BoxCollider));
             foreach (var g in new[] { ui.chest, ui.presentChest, ui.chestUI, ui.redAlertPanel, ui.characterInfoPanel }) g.SetActive(false);
             var ms = Root("Message Manager", typeof(MessageManager)).GetComponent<MessageManager>();
             ms.levelUpWindow = Ui("Level Up Window", canvas);
@@ -139,6 +143,7 @@ namespace Host
             cc.chooseButton = LockCheck("Choose Button", canvas);
             cc.cgcenterPoint = new Vector3(0, 4, 0); cc.centerPoint = Vector3.zero;
             foreach (var n in new[] { "characterName", "characterNote", "characterLevel" }) Set(cc, n, Ui(n, cc.transform, typeof(TextMesh), typeof(MeshRenderer)));
+            cc.levelingParticle = cc.levelingSuccess = cc.levelingFail = d.Sparkle;
             var mc = Root("Map Controller", typeof(MapController)).GetComponent<MapController>();
             mc.maps = d.Maps; mc.parentMap = Root("Parent Map"); mc.mapChooseButton = LockCheck("Map Choose Button", canvas);
             mc.unlockColor = Color.white; mc.lockColor = Color.gray; mc.selectColor = Color.yellow;
@@ -151,6 +156,18 @@ namespace Host
             CashScene.Build(ui);
             SceneKit.Fill(roots.ToArray());
             foreach (Transform t in labels.transform) t.gameObject.SetActive(false);   // its labels sit in the menus, closed at start
+        }
+
+        // A chest window's parts: the box to tap and the reward sit in front of the main camera (the chest scripts
+        // raycast from it); its opening clip's events reveal the reward. Returns the box holder.
+        static GameObject ChestParts(Component c, Transform cam, MainData d, string clip)
+        {
+            GameObject Holder(string n) { var g = SceneKit.Make(c.name + n, cam); g.transform.localPosition = new Vector3(0, 0, 10); g.transform.localScale = Vector3.one * 3; g.SetActive(false); return g; }
+            var box = Holder(" Box");
+            Set(c, "chest", box); Set(c, "character", Holder(" Reward"));
+            foreach (var n in new[] { "levelingParticle", "levelingSuccess", "levelingFail" }) Set(c, n, d.Sparkle);
+            c.GetComponent<Animator>().clips.Add(SceneKit.Clip(clip, 1.5f, (0f, "RemoveChestTouchCursor"), (0.5f, "OpenTheChestSound"), (1f, "EndOpeningChest"), (1f, "StartParticleSystem")));
+            return box;
         }
 
         // A button whose "Lock" and "Check" children the menus tint.

@@ -1,10 +1,10 @@
 // Game data the Main scene and its prefabs hold, in the plainest working form: the plane/coin/item/obstacle/
 // scenery/map/shop prefabs, map tuning and the animation clips (the characters are PersistentScene's).
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using QuasaBex;
+using It = InfomationOfItem.Item;
 
 namespace Host
 {
@@ -14,7 +14,8 @@ namespace Host
         public static MainData Get() => made ??= new MainData();   // prefabs never go, so one set serves every load
 
         public readonly GameObject[] Planes, Tickets, Maps, Categories;
-        public readonly GameObject Coin, FreeChest, NormalCard, Crown, Exchange, BackOffObstacle, Block, BackstepParticle, ChangeParticle;
+        public readonly GameObject[] ChestBoxes;   // Lv1-Lv5 and the rainbow box, then the character boxes
+        public readonly GameObject Sparkle, Coin, FreeChest, NormalCard, Crown, Exchange, BackOffObstacle, Block, BackstepParticle, ChangeParticle;
         public readonly ObstacleManager.Item[] ObstacleLevels;
         public readonly GameObject[] CoinShop, PointShop, DiamondShop;
         public readonly EnvironmentManager.EnvironmentPrefabs Scenery, Background, SecondBackground;
@@ -39,6 +40,8 @@ namespace Host
             foreach (var o in new[] { Exchange, BackOffObstacle, Block }) o.GetComponent<ObstacleController>().obstacleName = o.name;
             ObstacleLevels = new[] { new ObstacleManager.Item { Items = new[] { Exchange, BackOffObstacle } },
                                      new ObstacleManager.Item { Items = new[] { Exchange, BackOffObstacle, Block } } };
+            ChestBoxes = new[] { "Lv1", "Lv2", "Lv3", "Lv4", "Lv5", "Rainbow", "Character", "Rainbow Character" }.Select(n => SceneKit.Prefab(n + " Box", typeof(MeshRenderer), typeof(BoxCollider))).ToArray();
+            Sparkle = SceneKit.Prefab("Sparkle", typeof(ParticleSystem));
             BackstepParticle = SceneKit.Prefab("Backstep Particle", typeof(ParticleSystem));
             ChangeParticle = SceneKit.Prefab("Button Change Particle", typeof(ParticleSystem));
             levelParticles = new GameManager.LevelParticle { level2 = Particle("Level 2"), level5 = Particle("Level 5"), level8 = Particle("Level 8"), level10 = Particle("Level 10") };
@@ -55,17 +58,16 @@ namespace Host
                 .Select(t => { var g = SceneKit.Prefab(t + " Map", typeof(MeshRenderer), typeof(MapInfomation)); g.GetComponent<MapInfomation>().type = t; return g; }).ToArray();
             Categories = maps.Select(m => { var g = SceneKit.Prefab(m + " Category", typeof(CategoryController)); g.GetComponent<CategoryController>().categoryName = m; return g; }).ToArray();
 
-            GameObject Shop(string name, InfomationOfItem.Item item, int price)
+            GameObject Shop(It i)
             {
-                var g = SceneKit.Prefab(name, typeof(MeshRenderer), typeof(ShopSetting_Item), typeof(InfomationOfItem));
-                var s = g.GetComponent<ShopSetting_Item>(); s.Name = name; s.Info = name + " from the shop"; s.Point = price; s.item = item;
-                g.GetComponent<InfomationOfItem>().item = item;
+                var g = SceneKit.Prefab(i + " Item", typeof(MeshRenderer), typeof(ShopSetting_Item), typeof(InfomationOfItem));
+                var s = g.GetComponent<ShopSetting_Item>();
+                s.Name = i.ToString(); s.Info = i + " from the shop"; s.item = g.GetComponent<InfomationOfItem>().item = i;
                 return g;
             }
-            var I = InfomationOfItem.Item.Popgun;
-            CoinShop = new[] { Shop("Popgun", I, 100) }.Concat(Enumerable.Range(0, 5).Select(l => Shop("Lv" + (l + 1) + " Chest", InfomationOfItem.Item.Lv1Chest + l, 100 * (l + 1)))).ToArray();
-            PointShop = new[] { InfomationOfItem.Item.Dice, InfomationOfItem.Item.GoldDice, InfomationOfItem.Item.NormalCard, InfomationOfItem.Item.GoldCard, InfomationOfItem.Item.CharacterBox }.Select(i => Shop(i.ToString(), i, 500)).ToArray();
-            DiamondShop = new[] { InfomationOfItem.Item.RainbowBox, InfomationOfItem.Item.RainbowCharacterBox }.Select(i => Shop(i.ToString(), i, 1)).ToArray();
+            CoinShop = new[] { It.Popgun, It.Lv1Chest, It.Lv2Chest, It.Lv3Chest, It.Lv4Chest, It.Lv5Chest }.Select(Shop).ToArray();
+            PointShop = new[] { It.Dice, It.GoldDice, It.NormalCard, It.GoldCard, It.CharacterBox }.Select(Shop).ToArray();
+            DiamondShop = new[] { It.RainbowBox, It.RainbowCharacterBox }.Select(Shop).ToArray();
         }
 
         static EnvironmentManager.EnvironmentPrefabs Prefabs(GameObject[] g) =>

@@ -52,6 +52,7 @@ namespace Tests
             Environment.SetEnvironmentVariable("RELEASE_VERSION", null);
             Environment.SetEnvironmentVariable("UNITY_WWW_BASE", wwwBase ?? ServersUrl());
             Debug.Quiet = true;
+            PhotonNetwork.Disconnect();   // a match left connected would pace every later test's frames to the clock
             Player.Reset();
             UnityEngine.Random.InitState(seed);
             Program.Setup();

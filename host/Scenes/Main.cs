@@ -112,7 +112,7 @@ namespace Host
             oae.play = new Sprite { name = "Play" }; oae.pause = new Sprite { name = "Pause" };
             Objs(ui, canvas, typeof(Image), "upperStart upperPlay underPlay playingSliderBackgound mapButtonBackground startButtonBackground goldBackground pointBackground rainbowDiamondBackground shopBgColor charBgColor optionBgColor uniqueChangerButton normalChangerButton sharerTexture2d soundBtn musicBtn optionSoundBtn optionMusicBtn saveFacebookButton saveTwitterButton loadFacebookButton loadTwitterButton infoBackground");
             ui.initialParent = Root("Initial Parent");
-            ui.characterInfoPanel = Ui("Character Info Panel", canvas);
+            ui.characterInfoPanel = Ui("Character Info Panel", canvas, typeof(RectTransform));   // the code slides it by its rect
             ui.charInfo = new UIController.CharacterInfomation
             {
                 charInfoSize = Ui("charInfoSize", ui.characterInfoPanel.transform, typeof(ContentSizeFitter)),
@@ -127,11 +127,23 @@ namespace Host
             ui.presentChest = Ui("Present Chest", ui.chestUI.transform, typeof(PresentChest), typeof(Animator));
             var chest = ui.chest.GetComponent<Chest>();
             chest.chestPrefabs = d.ChestBoxes.Take(6).ToArray(); chest.characterBoxPrefab = d.ChestBoxes[6]; chest.rainbowCharacterBoxPrefab = d.ChestBoxes[7];
+            chest.coin.prefab = d.ChestRewards[0]; chest.normalCard.prefab = d.ChestRewards[1]; chest.goldCard.prefab = d.ChestRewards[2]; chest.point.prefab = d.ChestRewards[3]; chest.rainbowDiamond.prefab = d.ChestRewards[4];
+            var amountBox = Ui("amountBackground", ui.chest.transform, typeof(Image));   // the reward's name and amount show once it is out
+            chest.amountBackground = amountBox.GetComponent<Image>(); chest.amount = Ui("amount", amountBox.transform, typeof(Text)).GetComponent<Text>();
+            foreach (var (c, n) in new (Component, string)[] { (chest, "characterName"), (ui.presentChest.GetComponent<PresentChest>(), "characterName"), (ui.presentChest.GetComponent<PresentChest>(), "characterInfomation") }) { var t = Ui(n, c.transform, typeof(Text)); Set(c, n, t); t.SetActive(false); }
+            amountBox.SetActive(false);
+            // The chest level-up roll (a duplicate character) shows in the chest window and closes with it.
+            ui.levelingCharacterLevel = Ui("levelingCharacterLevel", ui.chestUI.transform);
+            ui.levelingCharacterLevelText = Ui("levelingCharacterLevelText", ui.levelingCharacterLevel.transform, typeof(Text)).GetComponent<Text>();
+            ui.levelingSlider = Ui("levelingSlider", ui.chestUI.transform, typeof(Slider)).GetComponent<Slider>();
+            ui.levelingCompleteExitButton = Ui("levelingCompleteExitButton", ui.chestUI.transform, typeof(Image));
+            foreach (var g in new[] { ui.levelingCharacterLevel, ui.levelingSlider.gameObject, ui.levelingCompleteExitButton }) g.SetActive(false);
             ChestParts(chest, cam.transform, d, "Opening Chest");
             SceneKit.Make("Free Chest", ChestParts(ui.presentChest.GetComponent<PresentChest>(), cam.transform, d, "Opening Present Chest").transform, typeof(MeshRenderer), typeof(BoxCollider));
             foreach (var g in new[] { ui.chest, ui.presentChest, ui.chestUI, ui.redAlertPanel, ui.characterInfoPanel }) g.SetActive(false);
             var ms = Root("Message Manager", typeof(MessageManager)).GetComponent<MessageManager>();
             ms.levelUpWindow = Ui("Level Up Window", canvas);
+            foreach (var (n, f) in new[] { ("Level Up Title", "levelUpWindowLevelUp"), ("Level Up Chance", "levelUpWindowPercent"), ("Level Up Points", "levelUpPointText") }) Set(ui, f, Ui(n, ms.levelUpWindow.transform, typeof(Text)));
             ms.levelUpWindow.SetActive(false);
 
             // Menus: character list, map list, shop.
@@ -155,6 +167,7 @@ namespace Host
 
             CashScene.Build(ui);
             SceneKit.Fill(roots.ToArray());
+            Menus(ui, cc, mc, sc, labels.GetComponent<LanguageController>());
             foreach (Transform t in labels.transform) t.gameObject.SetActive(false);   // its labels sit in the menus, closed at start
         }
 
@@ -168,6 +181,56 @@ namespace Host
             foreach (var n in new[] { "levelingParticle", "levelingSuccess", "levelingFail" }) Set(c, n, d.Sparkle);
             c.GetComponent<Animator>().clips.Add(SceneKit.Clip(clip, 1.5f, (0f, "RemoveChestTouchCursor"), (0.5f, "OpenTheChestSound"), (1f, "EndOpeningChest"), (1f, "StartParticleSystem")));
             return box;
+        }
+
+        // The menus: each text sits in the window that shows it (and closes with it); LanguageController's labels sit
+        // in the menus they name (the shop's name/info, the daily-complete and level-up question labels are the menus' own).
+        static void Menus(UIController ui, CharactersController cc, MapController mc, ShopController sc, LanguageController lc)
+        {
+            var u = lc.uiStuff;
+            ui.emptyMapSprites = new[] { "Normal", "Zigzag", "FourColor" }.Select(n => new Sprite { name = n + " Info" }).ToArray();
+            foreach (var f in typeof(LanguageController.Shop).GetFields())
+                if (f.GetValue(lc.shop) is LanguageController.Items i) { i.KoreanInfo = f.Name + ".KoreanInfo"; i.EnglishInfo = f.Name + ".EnglishInfo"; }
+            u.shopItemName = sc.itemName; u.shopItemInfo = sc.itemInfo; u.completeDailyAmount = ui.completedailyAmountText;
+            u.levelupAskTitleText = ui.reAskContinueText; u.levelupAskNoticeText = ui.reAskWarningText;
+            ui.optionUI.name = "Option Window"; ui.characterList.name = "Character List"; ui.canvasLevelUp.name = "Level Up Panel";
+            ui.askLevelUpItem.name = "Ask Level Up Window"; ui.reAskLevelUp.name = "Re-Ask Level Up Window";
+            Into(ui.optionUI, ui, "optionicons optionSoundBtn optionMusicBtn");
+            Into(ui.optionUI, u, "OPBGM OPSound OPMigration OPReview OPShare OPRank OPLanguage");
+            Into(ui.startUI, ui, "uniqueChanger normalChanger startPointText startCoinText startRainbowDiamondText mapHighScoreText dailyAmountText completedailyAmountText");
+            Into(ui.startUI, u, "startDice startGoldDice startShop startCharacter startOption startMapName goMultiplay dailyTitleText singlePlayStartMessage special");
+            Into(ui.characterList, cc, "characterName characterNote characterLevel");
+            Into(ui.characterListPanel, cc, "amountText chooseButton charListNotice levelUpButton");
+            Into(ui.characterListPanel, ui, "charlistNormalCardAmount charlistGoldCardAmount");
+            Into(cc.charListNotice, u, "charListNotice");
+            Into(ui.canvasLevelUp, ui, "levelUpNormalCardAmount levelUpGoldCardAmount levelUpNormalCardAmountListMain levelUpGoldCardAmountListMain levelUpFrequencyNormalCard levelUpFrequencyGoldCard levelUpLevelAtList levelingSliderAtList levelUpButtonAtList levelUpExitBtnAtList askLevelUpItem reAskLevelUp");
+            Into(ui.canvasLevelUp, cc, "levelUpLv levelUpCharacterName levelUpCharacterInfo");
+            Into(ui.canvasLevelUp, u, "levelupDice levelupGoldDice");
+            Into(ui.askLevelUpItem, ui, "askLevelUpNormalPanel askLevelUpGoldPanel askLevelUpNormalBlind askLevelUpGoldBlind askLevelUpItemExitBtn");
+            Into(ui.reAskLevelUp, ui, "reAskContinueText reAskWarningText");
+            Into(ui.characterInfoPanel, ui.charInfo, null);
+            Into(ui.characterInfoPanel, u.charInfoWindow, null);
+            Into(ui.characterInfoPanel, ui, "subCategoryPanel infoBackground mainCategoryMap1 mainCategoryMap2 mainCategoryMap3");
+            Into(ui.subCategoryPanel, ui, "subCategoryMap1 subCategoryMap2 subCategoryMap3");
+            Into(ui.mapListPanel, mc, "uiMapName uiOptionText pointText previousText getCoinText mapChooseButton");
+            Into(ui.mapListPanel, ui, "pointAmountMapList");
+            Into(ui.shopPanel, sc, "point itemName itemInfo itemAmountObj coinPanel pointPanel rainbowDiamondPanel buyButtonBackground");
+            Into(sc.itemAmountObj, sc, "itemAmount");
+            Into(ui.canvasTwoButton, u, "leftBtn rightBtn");
+            Into(ui.canvasFourButton, u, "leftBtnFour rightBtnFour");
+            Into(ui.cashWindow, u, "cashRainbow1 cashRainbow6 cashRainbow12 cashAdsPass");
+            Into(ui.dataMigration, u, "authSaveText authLoadText pleaseBackupText");
+            Into(ui.authenticationLoading, u, "loadingText");
+            Into(ui.gameoverChest, u, "chestText");
+            Into(ui.gameoverPresentChest, u, "presentText");
+        }
+
+        // the objects of those fields of o (every field when null) go under the panel
+        static void Into(GameObject panel, object o, string fields)
+        {
+            foreach (var f in o.GetType().GetFields())
+                if (fields == null || (" " + fields + " ").Contains(" " + f.Name + " "))
+                    (f.GetValue(o) as GameObject ?? (f.GetValue(o) as Component)?.gameObject)?.transform.SetParent(panel.transform, false);
         }
 
         // A button whose "Lock" and "Check" children the menus tint.

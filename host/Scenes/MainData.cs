@@ -15,6 +15,7 @@ namespace Host
 
         public readonly GameObject[] Planes, Tickets, Maps, Categories;
         public readonly GameObject[] ChestBoxes;   // Lv1-Lv5 and the rainbow box, then the character boxes
+        public readonly GameObject[] ChestRewards; // what a chest shows: coin, normal card, gold card, point, rainbow diamond
         public readonly GameObject Sparkle, Coin, FreeChest, NormalCard, Crown, Exchange, BackOffObstacle, Block, BackstepParticle, ChangeParticle;
         public readonly ObstacleManager.Item[] ObstacleLevels;
         public readonly GameObject[] CoinShop, PointShop, DiamondShop;
@@ -41,6 +42,7 @@ namespace Host
             ObstacleLevels = new[] { new ObstacleManager.Item { Items = new[] { Exchange, BackOffObstacle } },
                                      new ObstacleManager.Item { Items = new[] { Exchange, BackOffObstacle, Block } } };
             ChestBoxes = new[] { "Lv1", "Lv2", "Lv3", "Lv4", "Lv5", "Rainbow", "Character", "Rainbow Character" }.Select(n => SceneKit.Prefab(n + " Box", typeof(MeshRenderer), typeof(BoxCollider))).ToArray();
+            ChestRewards = new[] { "Coin", "Normal Card", "Gold Card", "Point", "Rainbow Diamond" }.Select(n => SceneKit.Prefab(n + " Reward", typeof(MeshRenderer))).ToArray();
             Sparkle = SceneKit.Prefab("Sparkle", typeof(ParticleSystem));
             BackstepParticle = SceneKit.Prefab("Backstep Particle", typeof(ParticleSystem));
             ChangeParticle = SceneKit.Prefab("Button Change Particle", typeof(ParticleSystem));

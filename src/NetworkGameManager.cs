@@ -790,7 +790,7 @@ public class NetworkGameManager : Photon.PunBehaviour
 
 		MapSetting();
 
-		DefaultPlanes();
+		if (!isDual || PhotonNetwork.isMasterClient) DefaultPlanes(); // the guest may already hold the master's course; the round reset cleared the old one
 		CheckPlaneButtonLocation();
 
 		currentPlanePosition = firstPlane.transform.position;

@@ -7,6 +7,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using static Tests.TestKit;
+using B = ShopController.CurrentButton;
 
 namespace Tests
 {
@@ -174,11 +175,11 @@ namespace Tests
             var sc = Find<ShopController>();
             Run("click HandleShopButton\nwait 0.3");
             Assert.True(Active("shopPanel") && Active("coinPanel"));
-            var tabs = new (string currency, ShopController.CurrentButton[] items, int[] prices)[]
+            var tabs = new (string currency, B[] items, int[] prices)[]
             {
-                ("COINS", new[] { ShopController.CurrentButton.Popgun, ShopController.CurrentButton.Lv1Chest, ShopController.CurrentButton.Lv2Chest, ShopController.CurrentButton.Lv3Chest, ShopController.CurrentButton.Lv4Chest, ShopController.CurrentButton.Lv5Chest }, new[] { 200, 100, 300, 600, 1000, 1500 }),
-                ("POINTS", new[] { ShopController.CurrentButton.Dice, ShopController.CurrentButton.GoldDice, ShopController.CurrentButton.NormalCard, ShopController.CurrentButton.GoldCard, ShopController.CurrentButton.CharacterBox }, new[] { 500, 1500, 300, 1000, 1000 }),
-                ("RAINBOWDIAMONDS", new[] { ShopController.CurrentButton.RainbowBox, ShopController.CurrentButton.RainbowCharacterBox }, new[] { 3, 5 }),
+                ("COINS", new[] { B.Popgun, B.Lv1Chest, B.Lv2Chest, B.Lv3Chest, B.Lv4Chest, B.Lv5Chest }, new[] { 200, 100, 300, 600, 1000, 1500 }),
+                ("POINTS", new[] { B.Dice, B.GoldDice, B.NormalCard, B.GoldCard, B.CharacterBox }, new[] { 500, 1500, 300, 1000, 1000 }),
+                ("RAINBOWDIAMONDS", new[] { B.RainbowBox, B.RainbowCharacterBox }, new[] { 3, 5 }),
             };
             foreach (var (currency, items, prices) in tabs)
             {
@@ -192,6 +193,7 @@ namespace Tests
                     Run("click HandleShopBuyButton");
                     Assert.Equal(charged[Array.IndexOf(Currencies, currency)], Pref(currency));
                     Run("wait 1");
+                    Assert.Equal(items[i].ToString().EndsWith("Chest") || items[i].ToString().EndsWith("Box"), Active("Chest Window"));
                     if (Active("Chest Window"))   // a chest: tap it open, take the reward, back to the shop
                     {
                         Run("touch 360 640\nrelease\nwait 2.5\nclick HandleExitChest true\nwait 0.5");
@@ -221,7 +223,7 @@ namespace Tests
             Assert.Equal(0, Pref("NORMAL CHANGER"));
             Drag(600, 280, 1100);
             Run("click HandleShopBuyButton\nwait 1");   // rainbow box: 3 diamonds
-            Assert.Equal(ShopController.CurrentButton.RainbowBox, sc.currentButton);
+            Assert.Equal(B.RainbowBox, sc.currentButton);
             Assert.Equal(2, Pref("RAINBOWDIAMONDS"));
             Assert.False(Active("Chest Window"));
             Assert.True(Active("shopPanel"));
@@ -231,7 +233,7 @@ namespace Tests
         static bool NextIsRight() => Pc.parentPlane.transform.Find((Pc.currentJumpIndex + 1).ToString()).GetComponent<PlaneController>().plane.StartsWith("Right");
 
         // a run picking coins from every plane, then the time runs out: its coins are banked
-        static int Run_(int jumps)
+        static int PlayARun(int jumps)
         {
             Run("click HandleGameStartButton\nwait 0.2");
             Pc.coinFrequency = 1;
@@ -251,14 +253,14 @@ namespace Tests
         {
             ToMain(coins: 1000, saves: (DailyRewardManager.TODAYCOINS, 195));
             Assert.Contains("text dailyAmountText: 195 / 200", Run("show"));
-            int free = Run_(12);
+            int free = PlayARun(12);
             Assert.True(free >= 5);
             Assert.Equal(1000 + free + 200, Pref("COINS"));   // the run's coins and the goal's
             Assert.Equal(1, Pref(DailyRewardManager.TODAYCONISCOMPLETE));
             Run("click HandleGameRestartButton\nwait 3");
             Assert.Contains("text completedailyAmountText: completeDailyX2.English", Run("show"));
             int coins = Pref("COINS");
-            free = Run_(6);
+            free = PlayARun(6);
             Assert.Equal(coins + free, Pref("COINS"));   // paid once
 
             var yesterday = DateTime.Now.AddDays(-1);   // the saves' day was yesterday: the server's date starts a new one

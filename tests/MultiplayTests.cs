@@ -25,6 +25,7 @@ namespace Tests
         {
             remote?.Dispose();
             occupant?.Dispose();
+            Player.Reset();
             PhotonNetwork.Disconnect();
             Player.Run(0.1f);
         }
@@ -39,8 +40,8 @@ namespace Tests
             Relaunch();
             Run("wait 4\nclick StartButton\nwait 2.5");
             Assert.Equal("Main", Player.CurrentScene);
-            Run("click HandleMultiplayGame\nwait 0.5");
-            Assert.Equal("Multiplay", Player.CurrentScene);
+            Run("click HandleMultiplayGame");
+            Assert.True(Until(() => Player.CurrentScene == "Multiplay", 5));
             Assert.True(Until(() => Active("Lobby Panel"), 5));
         }
 

@@ -67,6 +67,9 @@ namespace Host
             pc.failColor = Color.red; pc.maxCreateEnvironment = 3;
             Objs(pc, parentPlayer.transform, typeof(ParticleSystem), "particleBoom particleJump particleItem particleUniversal particleMisfire particleHighScore");
 
+            // Made before the UI Controller: its Start fills the lists that UIController.Start opens from Multiplay.
+            var cc = Root("Characters Controller", typeof(CharactersController)).GetComponent<CharactersController>();
+
             // The UI the code drives.
             var canvas = Root("Canvas").transform;
             var ui = Root("UI Controller", typeof(UIController)).GetComponent<UIController>();
@@ -147,7 +150,6 @@ namespace Host
             ms.levelUpWindow.SetActive(false);
 
             // Menus: character list, map list, shop.
-            var cc = Root("Characters Controller", typeof(CharactersController)).GetComponent<CharactersController>();
             cc.categorys = d.Categories;
             cc.normal = new CharactersController.Characters(); cc.zigzag = new CharactersController.Characters(); cc.fourColor = new CharactersController.Characters();
             cc.parentCharacters = Root("Parent Characters"); cc.parentCategorys = Root("Parent Categorys"); cc.environment = Root("Character List Environment");

@@ -26,7 +26,7 @@ namespace Host
             main.Fill(Keep<ObstacleManager>());
 
             // Awake order: the language and UI controllers first (NetworkManager.Awake reads NetworkUIController).
-            Root("Network Language Controller", typeof(NetworkLanguageController));
+            var lang = Root("Network Language Controller", typeof(NetworkLanguageController)).GetComponent<NetworkLanguageController>();
             var ui = Root("Network UI Controller", typeof(PhotonView), typeof(NetworkUIController)).GetComponent<NetworkUIController>();
             var gm = Root("Network Game Manager", typeof(PhotonView), typeof(NetworkGameManager)).GetComponent<NetworkGameManager>();
             var nm = Root("Network Manager", typeof(PhotonView), typeof(NetworkManager)).GetComponent<NetworkManager>();
@@ -111,13 +111,23 @@ namespace Host
             Put(ui, ui.rewardWindow, false, "rewardCoin=Reward Coin, rewardDice=Reward Dice, rewardGoldDice=Reward Gold Dice, rewardPoint=Reward Point, rewardRainbowDiamond=Reward Rainbow Diamond");
             Put(ui, ui.rewardWindow, true, "rewardItemText rewardThankYouFor rewardTitle", T);
             ui.initialTheme1 = d.InitialTheme1; ui.initialTheme2 = d.InitialTheme2;
+            // the labels NetworkLanguageController writes, on what they label
+            lang.uiStuff = new NetworkLanguageController.UIStuff();
+            foreach (var (labels, on) in new[] { ("kick", ui.withFriendKickButton), ("initialRandom", ui.randomTab), ("initialWithFriend", ui.withFriendTab),
+                ("randomMatchStartButton", ui.randomStartButton), ("withFriendStartButton", ui.withFriendStartButton), ("enterRoomName", ui.onWithFriend),
+                ("rooms players", ui.lobbyStatistics), ("multiplayName inputMultiplayName", ui.setMultiplayName), ("leftButton rightButton", ui.canvas2Button),
+                ("leftButton4 rightButton4", ui.canvas4Button), ("pleaseEnterRoomName", ui.pleaseEnterRoomName), ("goSingleplay", ui.singlePlayButton),
+                ("editNameText networkShopText networkCharListText networkOptionText", ui.initialScreen), ("winnerRematch", ui.winRematchButton),
+                ("loserRematch", ui.loseRematchButton), ("winnerConfirm", ui.winConfirmButton), ("loserConfirm", ui.loseConfirmButton),
+                ("winnerGoLobby", ui.winPanel), ("loserGoLobby", ui.losePanel) })
+                Put(lang.uiStuff, on, true, labels, T);
 
             SceneKit.Fill(roots.ToArray());
         }
 
         // One child of parent per named field of owner ("a b c", or "a=Object Name, b=Other Name"), with those components,
         // assigned to the field; inactive unless active.
-        static GameObject Put(Component owner, GameObject parent, bool active, string fields, params Type[] components)
+        static GameObject Put(object owner, GameObject parent, bool active, string fields, params Type[] components)
         {
             GameObject g = null;
             foreach (var entry in fields.Split(fields.Contains('=') ? ',' : ' ', StringSplitOptions.RemoveEmptyEntries))

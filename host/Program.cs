@@ -59,6 +59,7 @@ namespace Host
                     case "click": Click(p[1], p.Skip(2).ToArray(), output); break;
                     case "touch": case "move": Input.Set(new Vector3(F(p[1]), F(p[2]), 0), true); Player.Frame(); break;
                     case "release": Input.Set(Input.mousePosition, false); Player.Frame(); break;
+                    case "type": TypeText(p.Length > 1 ? p[1] : "", output); break;
                     case "show": Show(output); break;
                     case "prefs": foreach (var k in PlayerPrefs.Keys) output.WriteLine(k + "=" + Pref(k)); break;
                     case "scene": output.WriteLine(Player.CurrentScene); break;
@@ -89,6 +90,15 @@ namespace Host
             var values = ps.Select((q, i) => i < args.Length ? Arg(args[i], q.ParameterType) : q.DefaultValue).ToArray();
             var result = found.m.Invoke(found.c, values);
             if (result != null && !(result is System.Collections.IEnumerator)) output.WriteLine(result);
+            Player.Frame();
+        }
+
+        // the keyboard: the text goes into the active input field (the one on screen)
+        static void TypeText(string text, TextWriter output)
+        {
+            var field = Player.FindAll<InputField>().FirstOrDefault(f => f.gameObject.activeInHierarchy);
+            if (field == null) { output.WriteLine("error: no input field on screen"); return; }
+            field.text = text;
             Player.Frame();
         }
 

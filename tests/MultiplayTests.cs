@@ -68,7 +68,7 @@ namespace Tests
         void Wait(float seconds) => Until(() => false, seconds);
 
         // The other player: the built host with a copy of this player's saves under its own name, in the lobby.
-        Remote Second(string name = "Bob")
+        void Second(string name = "Bob")
         {
             string mine = Environment.GetEnvironmentVariable("UNITY_PLAYERPREFS"), prefs = mine + "." + name;
             File.WriteAllLines(prefs, File.ReadAllLines(mine).Where(l => !l.StartsWith(NetworkGameManager.MULTIPLAYNAME_KEY))
@@ -76,7 +76,6 @@ namespace Tests
             remote = new Remote(prefs);
             remote.Send("wait 4\nclick StartButton\nwait 2.5\nclick HandleMultiplayGame");
             Assert.True(Until(() => remote.Saw("Joined Lobby") > 0, 30), remote.Output);
-            return remote;
         }
 
         // A command of the other player and what it printed.
@@ -117,14 +116,13 @@ namespace Tests
         }
 
         // Another client of the game server holding a room of one, so that room is full.
-        TcpClient Occupy(string room)
+        void Occupy(string room)
         {
             var server = Environment.GetEnvironmentVariable("PHOTON_SERVER").Split(':');
             occupant = new TcpClient(server[0], int.Parse(server[1]));
             var w = new StreamWriter(occupant.GetStream()) { AutoFlush = true, NewLine = "\n" };
             w.WriteLine("{\"t\":\"hello\",\"version\":\"" + VersionCheckManager.Instance.CurrentVersion + "\"}");
             w.WriteLine("{\"t\":\"create\",\"name\":\"" + room + "\",\"max\":1,\"open\":true,\"visible\":false,\"publish\":false}");
-            return occupant;
         }
 
         // Both players in one room by random match: this one creates it (master), the other joins.
@@ -138,14 +136,18 @@ namespace Tests
             Assert.True(Until(() => Active("Player 2 Panel") && remote.Saw("Joined Room") > 0, 10), remote.Output);
         }
 
-        // The guest readies, the master starts; play begins after the countdown ("Go").
+        // The guest readies, the master starts; play begins after the round notice and the countdown ("Go").
         void ReadyAndStart(Action beforeStart = null)
         {
             remote.Send("click HandleReadyOrStartButton");
             Assert.True(Until(() => Active("Ready Or Start Button"), 5));
+            Wait(0.2f);   // the guest's map choice, sent right after its ready, is here too
             beforeStart?.Invoke();
             Run("click HandleReadyOrStartButton");
-            Assert.True(Until(() => Gm.isGameStart, 20));
+            var shown = new HashSet<string>();
+            string[] countdown = { "Round 1", "Count 3", "Count 2", "Count 1", "Go" };
+            Assert.True(Until(() => { shown.UnionWith(countdown.Where(Active)); return Gm.isGameStart; }, 20));
+            Assert.Equal(countdown, countdown.Where(shown.Contains));
         }
 
         // One jump onto the next plane, on its side (the buttons swap after an exchange obstacle).
@@ -274,7 +276,7 @@ namespace Tests
             Assert.Equal(Gm.MaxPlaneAmount(), Gm.parentCreatedPlane.transform.childCount);   // the master's course, the same on both
             Assert.Contains("<color=yellow>Win 0</color> / Lose 0", Ask("show"));
             Assert.Equal(1, NetworkRecordManager.Instance.NetworkLose);   // counted in advance
-            remote.Send("click HandleLeftButtonPointDown\nclick HandleLeftButtonPointUp\nwait 0.3\nclick HandleLeftButtonPointDown\nclick HandleLeftButtonPointUp");
+            remote.Send("wait 0.5\nclick HandleLeftButtonPointDown\nclick HandleLeftButtonPointUp\nwait 2.5\nclick HandleLeftButtonPointDown\nclick HandleLeftButtonPointUp");
             Steer(4);
             Run("click HandleAttackButton");
             Assert.Equal(1, ItemManager.Instance.Popgun);

@@ -98,7 +98,7 @@ namespace Host
             Put(gm, ui.canvas2Button, true, "notReversalLeftButton notReversalRightButton reversalLeftButton reversalRightButton", I);
             Put(gm, ui.canvas4Button, true, "leftFirstButton leftSecondButton rightFirstButton rightSecondButton", I);
             Put(ui, ui.playReadyCount, false, "readyCounter=Ready Counter, roundNotice=Round Notice");
-            ui.readyCounterNumber = Numbered(ui.readyCounter, "3 2 1 Go");
+            ui.readyCounterNumber = Numbered(ui.readyCounter, "Count 1,Count 2,Count 3,Go");   // shown from index readyCount-1 down, then "Go"
             ui.roundNumber = Numbered(ui.roundNotice, "Round 1,Round 2,Round 3");
             ui.roundWinOrLoseSprites = Numbered(ui.roundWinOrLose, "Round Win,Round Lose");
             Put(ui, ui.winOrLosePanel, false, "winPanel=Win Panel, losePanel=Lose Panel, round1NewRecord, round2NewRecord, round3NewRecord");

@@ -118,6 +118,10 @@ namespace Host
                 string s = text != null && text.enabled ? text.text : g.GetComponent<TextMesh>()?.text;
                 if (!string.IsNullOrEmpty(s)) output.WriteLine("text " + g.name + ": " + s.Replace("\n", "\\n"));
             }
+            // what the screen shows of the course: where the next plane lies (single play)
+            var pc = Player.Find<QuasaBex.PlayerController>();
+            var next = pc != null && pc.parentPlane != null ? pc.parentPlane.transform.Find((pc.currentJumpIndex + 1).ToString()) : null;
+            if (next != null) output.WriteLine("next plane: " + next.GetComponent<PlaneController>().plane);
         }
 
         static string Pref(string key)

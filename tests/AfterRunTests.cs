@@ -12,7 +12,6 @@ namespace Tests
 {
     public class AfterRunTests
     {
-        static PlayerController Pc => Find<PlayerController>();
         static UIController Ui => Find<UIController>();
 
         // First launch: language, tutorial, exit to Main.
@@ -29,24 +28,15 @@ namespace Tests
         {
             Run("click HandleGameStartButton\nwait 0.2");
             if (chests) { Pc.chestProbabilities = Pc.freeChestProbabilities = 1; Pc.minimumPlaneNumberOfCreateItem = 0; }
-            for (int i = 0; i < jumps && !(until?.Invoke() ?? false); i++) Jump(true);
-            while (Pc.heart > 0) Jump(false);
-            Jump(false);
+            for (int i = 0; i < jumps && !(until?.Invoke() ?? false); i++) Jump(NextIsRight());
+            while (Pc.heart > 0) Jump(!NextIsRight());
+            Jump(!NextIsRight());
             Run("wait 1.5");
             Assert.True(Active("Game Over Panel"));
         }
 
-        static void Jump(bool right)
-        {
-            right = Pc.parentPlane.transform.Find((Pc.currentJumpIndex + 1).ToString()).GetComponent<PlaneController>().plane.StartsWith("Right") == right;
-            var side = right ^ Pc.reversalButton ? "Right" : "Left";
-            Run("click Handle" + side + "ButtonPointDown\nclick Handle" + side + "ButtonPointUp\nwait 0.2");
-        }
-
         static Dictionary<string, int> Prefs() => PlayerPrefs.Keys.ToDictionary(k => k, k => PlayerPrefs.GetInt(k));
         static int Gain(Dictionary<string, int> before, string key) => PlayerPrefs.GetInt(key) - before.GetValueOrDefault(key);
-
-        static void NoErrors() => Assert.True(Player.Errors.Count == 0, string.Join("\n", Player.Errors));
 
         [Fact]
         public void M8_PlayCoinsBankedByARewardedAd_OrAtOnceWithTheAdsPass()

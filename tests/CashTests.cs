@@ -1,5 +1,4 @@
 // Main scene: the cash window's IAP buttons (M18) and the Facebook-linked cloud save/load (M19), resumed at launch (L5).
-using System;
 using System.IO;
 using QuasaBex;
 using UnityEngine;
@@ -11,19 +10,6 @@ namespace Tests
 {
     public class CashTests
     {
-        const string Db = "FIREBASE_DATABASE_FILE";
-
-        // a device's first launch (language), then a later one: Start opens Main. cloud: the database it shares.
-        static void ToMain(string cloud = null)
-        {
-            Launch();
-            if (cloud != null) File.WriteAllText(Environment.GetEnvironmentVariable(Db), cloud);
-            Run("wait 3.5\nclick SelectEnglish\nwait 6");
-            Relaunch();
-            Run("wait 4\nclick StartButton\nwait 2.5");
-            Assert.Equal("Main", Player.CurrentScene);
-        }
-
         [Fact]
         public void M18_CashWindow_PurchasesAnswerUnpaid_OnlyAPaidOneGrantsDiamondsAndAdsPass()
         {
@@ -60,7 +46,7 @@ namespace Tests
             Run("click HandleCloseAuthenticationSuccess\nwait 0.5");
             Assert.Equal("Main", Player.CurrentScene);
 
-            ToMain(File.ReadAllText(Environment.GetEnvironmentVariable(Db)));   // another device, empty prefs, the same cloud
+            ToMain(File.ReadAllText(Db));   // another device, empty prefs, the same cloud
             Assert.Equal(0, CoinManager.Instance.Coins);
             Assert.Equal(0, PlayerPrefs.GetInt(nova.englishName));
             Run("click HandleEnterDataMigration\nwait 0.5\nclick HandleLoadSNSAuthenticationAtFacebook\nwait 1");
@@ -76,7 +62,7 @@ namespace Tests
             Assert.False(FirebaseManager.Instance.inUnityPlayer);
             Assert.True(Active("StartButton"));
             Run("click StartButton\nwait 2.5\nclick CoinManager.AddCoins 10");
-            Assert.Contains("\"COINS\": 510", File.ReadAllText(Environment.GetEnvironmentVariable(Db)));
+            Assert.Contains("\"COINS\": 510", File.ReadAllText(Db));
             Assert.Empty(Player.Errors);
         }
     }

@@ -11,33 +11,9 @@ namespace Tests
 {
     public class MainRunTests
     {
-        static PlayerController Pc => Find<PlayerController>();
 
-        // First launch (language), then a later launch: Start opens Main on that map; the opening title plays.
-        static void ToMain(int map = 0)
-        {
-            Launch();
-            Run("wait 3.5\nclick SelectEnglish\nwait 6");
-            PlayerPrefs.SetInt("CURRENT_MAP", map);
-            Relaunch();
-            Run("wait 4\nclick StartButton\nwait 2.5");
-            Assert.Equal("Main", Player.CurrentScene);
-        }
-
-        static void Start(int map = 0) { ToMain(map); Assert.True(Pc.onFirstPlane); Run("click HandleGameStartButton\nwait 0.2"); }
-
-        // The side of the plane ahead, as the player sees it.
-        static bool NextIsRight() => Pc.parentPlane.transform.Find((Pc.currentJumpIndex + 1).ToString()).GetComponent<PlaneController>().plane.StartsWith("Right");
-
-        static void Jump(bool right)
-        {
-            var side = right ^ Pc.reversalButton ? "Right" : "Left";   // exchanged buttons send the other side
-            Run("click Handle" + side + "ButtonPointDown\nclick Handle" + side + "ButtonPointUp\nwait 0.2");
-        }
-
-        static void Steer(int jumps) { for (int i = 0; i < jumps; i++) Jump(NextIsRight()); }
-
-        static void NoErrors() => Assert.True(Player.Errors.Count == 0, string.Join("\n", Player.Errors));
+        // Main on that map (the opening title played), then a run starts
+        static void Start(int map = 0) { ToMain(saves: ("CURRENT_MAP", map)); Assert.True(Pc.onFirstPlane); Run("click HandleGameStartButton\nwait 0.2"); }
 
         static bool Seen(string name, float seconds)
         {
@@ -51,7 +27,7 @@ namespace Tests
         [InlineData(2)]
         public void M1_ARunStartsOnEachMap_OnceThePlayerStandsOnTheFirstPlane(int map)
         {
-            ToMain(map);
+            ToMain(saves: ("CURRENT_MAP", map));
             Assert.Equal((Map)map, GameManager.Instance.map);
             Assert.True(Pc.onFirstPlane);
             Assert.True(Active("Start Panel"));
@@ -162,7 +138,7 @@ namespace Tests
             Assert.Equal(ScoreManager.Instance.HighScore(), PlayGamesPlatform.Instance.BestScore(GooglePlayGamesManager.Instance.SingleSpaceOfUnknownID));
             Assert.NotNull(ScreenshotSharer.Instance.CapturedScreenshot);
 
-            ToMain(1);   // no steering: the time runs out into game over
+            ToMain(saves: ("CURRENT_MAP", 1));   // no steering: the time runs out into game over
             Run("click HandleGameStartButton\nwait 0.2");
             Steer(2);
             Run("wait " + (Pc.totalTimeToDestroyPlane + 2));

@@ -13,8 +13,6 @@ namespace Tests
 {
     public class MenuTests
     {
-        static PlayerController Pc => Find<PlayerController>();
-        static int Pref(string key) => PlayerPrefs.GetInt(key);
 
         // A device's first launch (English); then its saves, and a later launch whose Launcher test switches grant
         // the currency and characters; Start opens Main.
@@ -37,11 +35,6 @@ namespace Tests
             Run("wait 4\nclick StartButton\nwait 3");
             Assert.Equal("Main", Player.CurrentScene);
         }
-
-        // a finger drag from x0 to x1 at height y (above 1000: the upper strip), then the snap
-        static void Drag(int x0, int x1, int y) => Run($"touch {x0} {y}\nmove {(x0 + x1) / 2} {y}\nmove {x1} {y}\nrelease\nwait 1");
-
-        static void NoErrors() => Assert.True(Player.Errors.Count == 0, string.Join("\n", Player.Errors));
 
         [Fact]
         public void M11_CharacterList_DragCharactersAndMaps_ChooseOne_TheRunUsesIt_ChangersReroll()
@@ -230,18 +223,12 @@ namespace Tests
             NoErrors();
         }
 
-        static bool NextIsRight() => Pc.parentPlane.transform.Find((Pc.currentJumpIndex + 1).ToString()).GetComponent<PlaneController>().plane.StartsWith("Right");
-
         // a run picking coins from every plane, then the time runs out: its coins are banked
         static int PlayARun(int jumps)
         {
             Run("click HandleGameStartButton\nwait 0.2");
             Pc.coinFrequency = 1;
-            for (int i = 0; i < jumps; i++)
-            {
-                var side = NextIsRight() ^ Pc.reversalButton ? "Right" : "Left";
-                Run("click Handle" + side + "ButtonPointDown\nclick Handle" + side + "ButtonPointUp\nwait 0.2");
-            }
+            Steer(jumps);
             int free = CoinManager.Instance.FreeCoins;
             Run("wait " + (Pc.totalTimeToDestroyPlane + 2));
             Assert.True(Active("Game Over Panel"));

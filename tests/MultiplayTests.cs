@@ -30,16 +30,10 @@ namespace Tests
             Player.Run(0.1f);
         }
 
-        static void NoErrors() => Assert.True(Player.Errors.Count == 0, string.Join("\n", Player.Errors));
-
         // Launcher (first launch, English), a later launch, Main, then Multiplay: connected, in the lobby.
         void ToMultiplay()
         {
-            Launch();
-            Run("wait 3.5\nclick SelectEnglish\nwait 6");
-            Relaunch();
-            Run("wait 4\nclick StartButton\nwait 2.5");
-            Assert.Equal("Main", Player.CurrentScene);
+            ToMain();
             Run("click HandleMultiplayGame");
             Assert.True(Until(() => Player.CurrentScene == "Multiplay", 5));
             Assert.True(Until(() => Active("Lobby Panel"), 5));
@@ -54,16 +48,7 @@ namespace Tests
         }
 
         // Local frames (paced to real time while connected) until done; the other player's frames run meanwhile.
-        bool Until(Func<bool> done, float seconds)
-        {
-            for (int i = 0; i < seconds / Player.FixedStep; i++)
-            {
-                if (done()) return true;
-                Player.Frame();
-                remote?.Pump();
-            }
-            return done();
-        }
+        bool Until(Func<bool> done, float seconds) => TestKit.Until(done, seconds, () => remote?.Pump());
 
         void Wait(float seconds) => Until(() => false, seconds);
 

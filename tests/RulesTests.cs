@@ -14,33 +14,6 @@ namespace Tests
 {
     public class RulesTests
     {
-        static PlayerController Pc => Find<PlayerController>();
-        static int Pref(string key) => PlayerPrefs.GetInt(key);
-        static string Db => Environment.GetEnvironmentVariable("FIREBASE_DATABASE_FILE");
-
-        // A first launch (English), the saves, a later launch; Start opens Main. cloud: the database it shares.
-        static void ToMain(string cloud = null, params (string key, object value)[] saves)
-        {
-            Launch();
-            if (cloud != null) File.WriteAllText(Db, cloud);
-            Run("wait 3.5\nclick SelectEnglish\nwait 6");
-            foreach (var (k, v) in saves)
-                if (v is string s) PlayerPrefs.SetString(k, s); else if (v is float f) PlayerPrefs.SetFloat(k, f); else PlayerPrefs.SetInt(k, (int)v);
-            Relaunch();
-            Run("wait 4\nclick StartButton\nwait 3");
-            Assert.Equal("Main", Player.CurrentScene);
-        }
-
-        static void Steer(int jumps)
-        {
-            for (int i = 0; i < jumps; i++)
-            {
-                bool right = Pc.parentPlane.transform.Find((Pc.currentJumpIndex + 1).ToString()).GetComponent<PlaneController>().plane.StartsWith("Right");
-                var side = right ^ Pc.reversalButton ? "Right" : "Left";
-                Run("click Handle" + side + "ButtonPointDown\nclick Handle" + side + "ButtonPointUp\nwait 0.2");
-            }
-        }
-
         // a run of some jumps, then the time runs out; what the engine printed meanwhile
         static string RunOut(int jumps)
         {
@@ -51,14 +24,10 @@ namespace Tests
             return said;
         }
 
-        static void Drag(int x0, int x1, int y) => Run($"touch {x0} {y}\nmove {(x0 + x1) / 2} {y}\nmove {x1} {y}\nrelease\nwait 1");
-
-        static void NoErrors() => Assert.True(Player.Errors.Count == 0, string.Join("\n", Player.Errors));
-
         [Fact]
         public void HighScore_KeptUnderItsMapsKey_NeverLowered_TheMapsLeaderboardGetsTheBest()
         {
-            ToMain(null, ("CURRENT_MAP", 1));   // Zigzag
+            ToMain(null, "3", ("CURRENT_MAP", 1));   // Zigzag
             var said = RunOut(4);
             Assert.Equal(4, Pref(ScoreManager.ZIGZAG_HIGHSCORE));
             Assert.Equal(0, Pref(ScoreManager.NORMAL_HIGHSCORE));
@@ -105,7 +74,7 @@ namespace Tests
         [Fact]
         public void ShopChests_NoCoinRollButTheRainbowBoxs_AmountsByLevel_ARainbowBoxNeverFallsToDiamonds()
         {
-            ToMain(null, ("COINS", 1000), ("RAINBOWDIAMONDS", 6));
+            ToMain(null, "3", ("COINS", 1000), ("RAINBOWDIAMONDS", 6));
             var sc = Find<ShopController>();
             var chest = Find<Chest>();
             var odds = GameManager.Instance.treasureFrequency;
@@ -136,7 +105,7 @@ namespace Tests
         [Fact]
         public void CharacterLevel_CappedAtTen_RaisesTheRunsStatsAtItsThresholds_ForItsStylesOnly()
         {
-            ToMain();   // Cubie (time), level 1
+            ToMain(null, "3");   // Cubie (time), level 1
             float time = Pc.totalTimeToDestroyPlane, coins = Pc.coinFrequency;
             Assert.Equal((2, 1), (Pc.heart, Pc.deleteObstacle));
             PlayerPrefs.SetInt("Cubie", 7);
@@ -159,7 +128,7 @@ namespace Tests
         [Fact]
         public void Changers_RefusedWithoutAUniqueOwned_OrOnceTheRunHasStarted_NothingSpent()
         {
-            ToMain(null, ("CURRENT_MAP", 1), ("MAP_NUMBER1", 1), ("NORMAL CHANGER", 1), ("UNIQUE CHANGER", 1));
+            ToMain(null, "3", ("CURRENT_MAP", 1), ("MAP_NUMBER1", 1), ("NORMAL CHANGER", 1), ("UNIQUE CHANGER", 1));
             var drawn = CharacterManager.Instance.currentCharacter;
             Run("click HandleUniqueChangerButton\nwait 1");
             Assert.Equal(1, Pref("UNIQUE CHANGER"));
@@ -175,7 +144,7 @@ namespace Tests
         [Fact]
         public void MapPurchase_AsksTheBestOfItsOwnPreviousMap_ThenEnoughPoints()
         {
-            ToMain(null, ("POINTS", 5000), (ScoreManager.NORMAL_HIGHSCORE, 100), (ScoreManager.ZIGZAG_HIGHSCORE, 40));
+            ToMain(null, "3", ("POINTS", 5000), (ScoreManager.NORMAL_HIGHSCORE, 100), (ScoreManager.ZIGZAG_HIGHSCORE, 40));
             Run("click HandleMapListButton\nwait 0.3");
             Drag(400, 280, 500);
             Drag(400, 280, 500);
@@ -195,12 +164,12 @@ namespace Tests
         [Fact]
         public void CloudSave_NothingRecordedUnlinked_ALoadRestoresTextsAndEveryManagerRereads()
         {
-            ToMain(null, (ScoreManager.NORMAL_HIGHSCORE, 33), ("Bolt", 1), (CharacterManager.CURRENT_CHARACTER_KEY, "Bolt"));
+            ToMain(null, "3", (ScoreManager.NORMAL_HIGHSCORE, 33), ("Bolt", 1), (CharacterManager.CURRENT_CHARACTER_KEY, "Bolt"));
             Assert.Empty(Run("click CoinManager.AddCoins 50\nclick ItemManager.AddGoldCard 2\nclick RainbowDiamondManager.AddRainbowDiamonds 1"));
             Assert.False(File.Exists(Db));
             Run("click HandleEnterDataMigration\nwait 0.5\nclick HandleSaveSNSAuthenticationAtFacebook\nwait 1\nclick HandleCloseAuthenticationSuccess\nwait 0.5");
 
-            ToMain(File.ReadAllText(Db));   // another device
+            ToMain(File.ReadAllText(Db), "3");   // another device
             Assert.Equal((0, 0), (ScoreManager.Instance.HighScore(), ItemManager.Instance.GoldCard));
             Run("click HandleEnterDataMigration\nwait 0.5\nclick HandleLoadSNSAuthenticationAtFacebook\nwait 1");
             Assert.Equal("Bolt", PlayerPrefs.GetString(CharacterManager.CURRENT_CHARACTER_KEY));
@@ -227,17 +196,10 @@ namespace Tests
             Assert.Contains("text Title: 네트워크에 연결되어 있지 않습니다", Run("show"));
         }
 
-        // frames (paced to the clock while connected) until done
-        static bool Until(Func<bool> done, float seconds)
-        {
-            for (int i = 0; i < seconds / Player.FixedStep && !done(); i++) Player.Frame();
-            return done();
-        }
-
         [Fact]
         public void NetworkRecord_EachMapsWinIsComparedWithItsOwnRecord()
         {
-            ToMain(null, (NetworkRecordManager.NETWORK_NORMAL_RECORD, 0.01f));
+            ToMain(null, "3", (NetworkRecordManager.NETWORK_NORMAL_RECORD, 0.01f));
             Run("click HandleMultiplayGame");
             Assert.True(Until(() => Active("Lobby Panel"), 10));
             Run("click HandleJoinRandomRoom\nclick HandleRandomMatchButton");

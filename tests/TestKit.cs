@@ -6,6 +6,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using Host;
+using QuasaBex;
 using UnityEngine;
 using Xunit;
 
@@ -84,6 +85,45 @@ namespace Tests
             System.Console.SetOut(output);
             try { action(); } finally { System.Console.SetOut(old); }
             return output.ToString();
+        }
+
+        public static PlayerController Pc => Find<PlayerController>();
+        public static int Pref(string key) => PlayerPrefs.GetInt(key);
+        public static string Db => Environment.GetEnvironmentVariable("FIREBASE_DATABASE_FILE");
+        public static void NoErrors() => Assert.True(Player.Errors.Count == 0, string.Join("\n", Player.Errors));
+
+        // A first launch (English), the saves, a later launch; Start opens Main (then `wait` s). cloud: the database it shares.
+        public static void ToMain(string cloud = null, string wait = "2.5", params (string key, object value)[] saves)
+        {
+            Launch();
+            if (cloud != null) File.WriteAllText(Db, cloud);
+            Run("wait 3.5\nclick SelectEnglish\nwait 6");
+            foreach (var (k, v) in saves)
+                if (v is string s) PlayerPrefs.SetString(k, s); else if (v is float f) PlayerPrefs.SetFloat(k, f); else PlayerPrefs.SetInt(k, (int)v);
+            Relaunch();
+            Run("wait 4\nclick StartButton\nwait " + wait);
+            Assert.Equal("Main", Player.CurrentScene);
+        }
+
+        // The side of the plane ahead, as the player sees it.
+        public static bool NextIsRight() => Pc.parentPlane.transform.Find((Pc.currentJumpIndex + 1).ToString()).GetComponent<PlaneController>().plane.StartsWith("Right");
+
+        public static void Jump(bool right)
+        {
+            var side = right ^ Pc.reversalButton ? "Right" : "Left";   // exchanged buttons send the other side
+            Run("click Handle" + side + "ButtonPointDown\nclick Handle" + side + "ButtonPointUp\nwait 0.2");
+        }
+
+        public static void Steer(int jumps) { for (int i = 0; i < jumps; i++) Jump(NextIsRight()); }
+
+        // a finger drag from x0 to x1 at height y (above 1000: the upper strip), then the snap
+        public static void Drag(int x0, int x1, int y) => Run($"touch {x0} {y}\nmove {(x0 + x1) / 2} {y}\nmove {x1} {y}\nrelease\nwait 1");
+
+        // frames (paced to the clock while connected) until done; each: what runs after every frame
+        public static bool Until(Func<bool> done, float seconds, Action each = null)
+        {
+            for (int i = 0; i < seconds / Player.FixedStep && !done(); i++) { Player.Frame(); each?.Invoke(); }
+            return done();
         }
     }
 }

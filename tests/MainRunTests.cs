@@ -11,7 +11,6 @@ namespace Tests
 {
     public class MainRunTests
     {
-
         // Main on that map (the opening title played), then a run starts
         static void Start(int map = 0) { ToMain(saves: ("CURRENT_MAP", map)); Assert.True(Pc.onFirstPlane); Run("click HandleGameStartButton\nwait 0.2"); }
 

@@ -13,7 +13,6 @@ namespace Tests
 {
     public class MenuTests
     {
-
         // A device's first launch (English); then its saves, and a later launch whose Launcher test switches grant
         // the currency and characters; Start opens Main.
         static void ToMain(int coins = 0, int points = 0, int diamonds = 0, string owned = "", params (string key, int value)[] saves)

@@ -29,6 +29,39 @@ namespace Host
             return g;
         }
 
+        // the live component of that type (a DontDestroyOnLoad manager kept from an earlier scene), else a new root
+        // object with it, added to the scene's roots
+        public static T Keep<T>(List<GameObject> roots) where T : Component
+        {
+            var live = Player.Find<T>();
+            if (live) return live;
+            var g = Make(typeof(T).Name, null, typeof(T));
+            roots.Add(g);
+            return g.GetComponent<T>();
+        }
+
+        // One child of parent per named field of owner ("a b c", or "a=Object Name, b=Other Name"), with those components,
+        // assigned to the field; inactive unless active. Returns the last one made.
+        public static GameObject Put(object owner, GameObject parent, bool active, string fields, params Type[] components)
+        {
+            GameObject g = null;
+            foreach (var entry in fields.Split(fields.Contains('=') ? ',' : ' ', StringSplitOptions.RemoveEmptyEntries))
+            {
+                var p = entry.Trim().Split('=');
+                g = Make(p.Length > 1 ? p[1] : p[0], parent.transform, components);
+                g.SetActive(active);
+                Set(owner, p[0], g);
+            }
+            return g;
+        }
+
+        // the field of owner set to g, or to g's component of the field's type
+        public static void Set(object owner, string field, GameObject g)
+        {
+            var f = owner.GetType().GetField(field) ?? throw new MissingFieldException(owner.GetType().Name, field);
+            f.SetValue(owner, f.FieldType == typeof(GameObject) ? g : (object)g.GetComponent(f.FieldType));
+        }
+
         public static AnimationClip Clip(string name, float length, params (float time, string method)[] events) => new AnimationClip
         {
             name = name, length = length,

@@ -6,6 +6,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using QuasaBex;
+using static Host.SceneKit;
 
 namespace Host
 {
@@ -18,14 +19,12 @@ namespace Host
             GameObject Root(string name, params Type[] t) { var g = SceneKit.Make(name, null, t); roots.Add(g); return g; }
             // DontDestroyOnLoad managers: Launcher's (PersistentScene) when the game came through it, else made
             // here first (GameManager.Awake reads SoundManager); the live one of each gets the Main scene's data.
-            T Keep<T>() where T : Component { var live = Player.Find<T>(); return live ? live : Root(typeof(T).Name, typeof(T)).GetComponent<T>(); }
             PersistentScene.Ensure();
-            Keep<AdMobManager>();
-            Keep<ScreenshotSharer>();
-            d.Fill(Keep<ItemManager>());
-            d.Fill(Keep<ShopManager>());
-            d.Fill(Keep<PlaneManager>());
-            d.Fill(Keep<ObstacleManager>());
+            Keep<ScreenshotSharer>(roots);
+            d.Fill(Keep<ItemManager>(roots));
+            d.Fill(Keep<ShopManager>(roots));
+            d.Fill(Keep<PlaneManager>(roots));
+            d.Fill(Keep<ObstacleManager>(roots));
 
             // Scene managers (before "First Plane": GameManager.Awake sets the play type its OnEnable reads).
             d.Fill(Root("Game Manager", typeof(GameManager)).GetComponent<GameManager>());
@@ -65,7 +64,7 @@ namespace Host
             pc.playerAnimator.clips.AddRange(new[] { d.Jump, d.WrongPlane, d.ButtonChange });
             pc.jumpAnimation = d.Jump; pc.wrongplaneAnimation = d.WrongPlane; pc.buttonChangeAnimation = d.ButtonChange;
             pc.failColor = Color.red; pc.maxCreateEnvironment = 3;
-            Objs(pc, parentPlayer.transform, typeof(ParticleSystem), "particleBoom particleJump particleItem particleUniversal particleMisfire particleHighScore");
+            Put(pc, parentPlayer, true, "particleBoom particleJump particleItem particleUniversal particleMisfire particleHighScore", typeof(ParticleSystem));
 
             // Made before the UI Controller: its Start fills the lists that UIController.Start opens from Multiplay.
             var cc = Root("Characters Controller", typeof(CharactersController)).GetComponent<CharactersController>();
@@ -78,8 +77,8 @@ namespace Host
             ui.touchButtons = touch;
             ui.canvasTwoButton = Ui("Two Buttons Panel", touch.transform);
             ui.canvasFourButton = Ui("Four Buttons Panel", touch.transform);
-            Objs(pc, ui.canvasTwoButton.transform, typeof(Image), "notReversalLeftButton reversalLeftButton notReversalRightButton reversalRightButton notReversalLeftLine reversalLeftLine notReversalRightLine reversalRightLine");
-            Objs(pc, ui.canvasFourButton.transform, typeof(Image), "leftFirstButton leftSecondButton rightFirstButton rightSecondButton leftFirstLine leftSecondLine rightFirstLine rightSecondLine");
+            Put(pc, ui.canvasTwoButton, true, "notReversalLeftButton reversalLeftButton notReversalRightButton reversalRightButton notReversalLeftLine reversalLeftLine notReversalRightLine reversalRightLine", typeof(Image));
+            Put(pc, ui.canvasFourButton, true, "leftFirstButton leftSecondButton rightFirstButton rightSecondButton leftFirstLine leftSecondLine rightFirstLine rightSecondLine", typeof(Image));
             ui.startUI = Ui("Start Panel", canvas);
             ui.playUI = Ui("Play Panel", canvas);
             ui.playing = Ui("Playing Panel", ui.playUI.transform);
@@ -113,7 +112,7 @@ namespace Host
             oae.pauseButton = Ui("Pause Button", play, typeof(Image));
             oae.pausedPanel = ui.pausedPanel; oae.parentPlane = pc.parentPlane; oae.playing = ui.playing; oae.touchButtons = touch;
             oae.play = new Sprite { name = "Play" }; oae.pause = new Sprite { name = "Pause" };
-            Objs(ui, canvas, typeof(Image), "upperStart upperPlay underPlay playingSliderBackgound mapButtonBackground startButtonBackground goldBackground pointBackground rainbowDiamondBackground shopBgColor charBgColor optionBgColor uniqueChangerButton normalChangerButton sharerTexture2d soundBtn musicBtn optionSoundBtn optionMusicBtn saveFacebookButton saveTwitterButton loadFacebookButton loadTwitterButton infoBackground");
+            Put(ui, canvas.gameObject, true, "upperStart upperPlay underPlay playingSliderBackgound mapButtonBackground startButtonBackground goldBackground pointBackground rainbowDiamondBackground shopBgColor charBgColor optionBgColor uniqueChangerButton normalChangerButton sharerTexture2d soundBtn musicBtn optionSoundBtn optionMusicBtn saveFacebookButton saveTwitterButton loadFacebookButton loadTwitterButton infoBackground", typeof(Image));
             ui.initialParent = Root("Initial Parent");
             ui.characterInfoPanel = Ui("Character Info Panel", canvas, typeof(RectTransform));   // the code slides it by its rect
             ui.charInfo = new UIController.CharacterInfomation
@@ -242,17 +241,6 @@ namespace Host
             SceneKit.Make("Lock", g.transform, typeof(Image));
             SceneKit.Make("Check", g.transform, typeof(Image));
             return g;
-        }
-
-        // One child per named field, with that component, assigned to the field.
-        static void Objs(Component owner, Transform parent, Type component, string fields)
-        {
-            foreach (var f in fields.Split(' ', StringSplitOptions.RemoveEmptyEntries)) Set(owner, f, SceneKit.Make(f, parent, component));
-        }
-        static void Set(Component owner, string field, GameObject g)
-        {
-            var f = owner.GetType().GetField(field) ?? throw new MissingFieldException(owner.GetType().Name, field);
-            f.SetValue(owner, f.FieldType == typeof(GameObject) ? g : (object)g.GetComponent(f.FieldType));
         }
     }
 }

@@ -7,6 +7,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using QuasaBex;
+using static Host.SceneKit;
 
 namespace Host
 {
@@ -18,12 +19,10 @@ namespace Host
             var main = MainData.Get();
             var roots = new List<GameObject>();
             GameObject Root(string name, params Type[] t) { var g = SceneKit.Make(name, null, t); roots.Add(g); return g; }
-            T Keep<T>() where T : Component { var live = Player.Find<T>(); return live ? live : Root(typeof(T).Name, typeof(T)).GetComponent<T>(); }
             PersistentScene.Ensure();
-            Keep<AdMobManager>();
-            Keep<NetworkScreenshotSharer>();
-            main.Fill(Keep<PlaneManager>());
-            main.Fill(Keep<ObstacleManager>());
+            Keep<NetworkScreenshotSharer>(roots);
+            main.Fill(Keep<PlaneManager>(roots));
+            main.Fill(Keep<ObstacleManager>(roots));
 
             // Awake order: the language and UI controllers first (NetworkManager.Awake reads NetworkUIController).
             var lang = Root("Network Language Controller", typeof(NetworkLanguageController)).GetComponent<NetworkLanguageController>();
@@ -123,22 +122,6 @@ namespace Host
                 Put(lang.uiStuff, on, true, labels, T);
 
             SceneKit.Fill(roots.ToArray());
-        }
-
-        // One child of parent per named field of owner ("a b c", or "a=Object Name, b=Other Name"), with those components,
-        // assigned to the field; inactive unless active.
-        static GameObject Put(object owner, GameObject parent, bool active, string fields, params Type[] components)
-        {
-            GameObject g = null;
-            foreach (var entry in fields.Split(fields.Contains('=') ? ',' : ' ', StringSplitOptions.RemoveEmptyEntries))
-            {
-                var p = entry.Trim().Split('=');
-                g = SceneKit.Make(p.Length > 1 ? p[1] : p[0], parent.transform, components);
-                g.SetActive(active);
-                var f = owner.GetType().GetField(p[0]) ?? throw new MissingFieldException(owner.GetType().Name, p[0]);
-                f.SetValue(owner, f.FieldType == typeof(GameObject) ? g : (object)g.GetComponent(f.FieldType));
-            }
-            return g;
         }
 
         // Inactive children of parent named by the list (','-separated when the names have spaces, else spaces).

@@ -130,24 +130,27 @@ namespace QuasaBex
             return inFirebase && !inUnityPlayer && !loading && user != null;
         }
 
-        private Dictionary<string, object> ItemData()
+        /// <summary>
+        /// The int PlayerPrefs values of those keys, by key.
+        /// </summary>
+        private Dictionary<string, object> IntData(params string[] keys)
         {
             var data = new Dictionary<string, object>();
-            foreach (string key in ITEM_KEYS)
+            foreach (string key in keys)
             {
                 data[key] = PlayerPrefs.GetInt(key);
             }
             return data;
         }
 
+        private Dictionary<string, object> ItemData()
+        {
+            return IntData(ITEM_KEYS);
+        }
+
         private Dictionary<string, object> DailyData()
         {
-            var data = new Dictionary<string, object>();
-            foreach (string key in new[] { DailyRewardManager.TODAYCOINS, DailyRewardManager.TODAYRAINBOWDIAMONDS, DailyRewardManager.TODAYCONISCOMPLETE, DailyRewardManager.TODAYRAINBOWDIAMONDSCOMPLETE, DailyRewardManager.DAILYREWARDYEAR, DailyRewardManager.DAILYREWARDMONTH, DailyRewardManager.DAILYREWARDDAY })
-            {
-                data[key] = PlayerPrefs.GetInt(key);
-            }
-            return data;
+            return IntData(DailyRewardManager.TODAYCOINS, DailyRewardManager.TODAYRAINBOWDIAMONDS, DailyRewardManager.TODAYCONISCOMPLETE, DailyRewardManager.TODAYRAINBOWDIAMONDSCOMPLETE, DailyRewardManager.DAILYREWARDYEAR, DailyRewardManager.DAILYREWARDMONTH, DailyRewardManager.DAILYREWARDDAY);
         }
 
         /// <summary>
@@ -174,12 +177,7 @@ namespace QuasaBex
 
         private Dictionary<string, object> ScoreData()
         {
-            var data = new Dictionary<string, object>();
-            foreach (string key in new[] { ScoreManager.NORMAL_HIGHSCORE, ScoreManager.ZIGZAG_HIGHSCORE, ScoreManager.FOURCOLOR_HIGHSCORE })
-            {
-                data[key] = PlayerPrefs.GetInt(key);
-            }
-            return data;
+            return IntData(ScoreManager.NORMAL_HIGHSCORE, ScoreManager.ZIGZAG_HIGHSCORE, ScoreManager.FOURCOLOR_HIGHSCORE);
         }
 
         public void RecordingItemData()

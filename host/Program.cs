@@ -23,11 +23,8 @@ namespace Host
         {
             Register("Launcher", LauncherScene.Build);
             Register("Tutorial", TutorialScene.Build);
-            foreach (var name in new[] { "Main", "Multiplay" })   // registered once their builders exist
-            {
-                var build = typeof(Program).Assembly.GetType("Host." + name + "Scene")?.GetMethod("Build", BindingFlags.Public | BindingFlags.Static, Type.EmptyTypes);
-                if (build != null) Register(name, (Action)Delegate.CreateDelegate(typeof(Action), build));
-            }
+            Register("Main", MainScene.Build);
+            Register("Multiplay", MultiplayScene.Build);
         }
 
         public static int Main(string[] args)
@@ -74,12 +71,14 @@ namespace Host
         static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
         // what a UI button or event trigger does: the public method on a component of the loaded scene
-        // (active objects first), then the frame it happens in
+        // (active objects first), then the frame it happens in. A purchase's goods come only from the store
+        // (an IAP button), so nothing of IAPManager or AdsPassManager is clicked.
         static void Click(string target, string[] args, TextWriter output)
         {
             int dot = target.LastIndexOf('.');
             string type = dot > 0 ? target.Substring(0, dot) : null, name = target.Substring(dot + 1);
             var found = Player.Objects.OrderBy(g => g.activeInHierarchy ? 0 : 1).SelectMany(g => g.GetComponents<MonoBehaviour>())
+                .Where(c => !(c is QuasaBex.IAPManager || c is QuasaBex.AdsPassManager))
                 .Where(c => type == null || c.GetType().Name == type || c.GetType().FullName == type || c.name == type)
                 .SelectMany(c => c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
                     .Where(m => m.Name == name && (m.DeclaringType.Assembly != typeof(GameObject).Assembly || c.name == type) && Fits(m, args.Length))
@@ -104,8 +103,9 @@ namespace Host
 
         static bool Fits(MethodInfo m, int n) { var ps = m.GetParameters(); return ps.Length >= n && ps.Skip(n).All(q => q.IsOptional); }
 
+        // a GameObject argument is the scene object of that name, as a button's event hands it
         static object Arg(string s, Type t) =>
-            t == typeof(string) ? s : t.IsEnum ? Enum.Parse(t, s, true) : Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
+            t == typeof(GameObject) ? Player.Objects.FirstOrDefault(g => g.name == s) : t == typeof(string) ? s : t.IsEnum ? Enum.Parse(t, s, true) : Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
 
         // the active texts and the active windows (objects named *Window*/*Panel*) of the scene
         static void Show(TextWriter output)
@@ -118,10 +118,15 @@ namespace Host
                 string s = text != null && text.enabled ? text.text : g.GetComponent<TextMesh>()?.text;
                 if (!string.IsNullOrEmpty(s)) output.WriteLine("text " + g.name + ": " + s.Replace("\n", "\\n"));
             }
-            // what the screen shows of the course: where the next plane lies (single play)
+            // what the screen shows of the course: where the next plane lies, and whether the buttons are exchanged
             var pc = Player.Find<QuasaBex.PlayerController>();
-            var next = pc != null && pc.parentPlane != null ? pc.parentPlane.transform.Find((pc.currentJumpIndex + 1).ToString()) : null;
-            if (next != null) output.WriteLine("next plane: " + next.GetComponent<PlaneController>().plane);
+            var gm = Player.Find<NetworkGameManager>();
+            var course = pc != null ? pc.parentPlane : gm?.parentCreatedPlane;
+            var next = course?.transform.Find(((pc != null ? pc.currentJumpIndex : gm.currentJumpIndex) + 1).ToString());
+            if (next == null) return;
+            output.WriteLine("next plane: " + next.GetComponent<PlaneController>().plane);
+            if (pc != null ? pc.reversalLeftButton.activeInHierarchy : gm.reversalButton)
+                output.WriteLine("buttons exchanged: the left button jumps right, the right button left");
         }
 
         static string Pref(string key)

@@ -45,6 +45,7 @@ namespace Tests
             RunToGameOver(15);
             int result = CoinManager.Instance.ResultCoins, coins = PlayerPrefs.GetInt("COINS");
             Assert.True(result > 0 && Active("Result Coin Panel"));
+            Assert.Equal(result.ToString(), Ui.plusResultCoin.text);
             Assert.Contains("[ads] rewarded ad shown", Console(() => Run("click HandleCoinAdsButton\nwait 0.5")));
             Assert.Equal(coins + result, PlayerPrefs.GetInt("COINS"));
             Assert.True(Active("Complete Result Coin Panel") && !Active("Result Coin Panel"));
@@ -55,6 +56,8 @@ namespace Tests
             RunToGameOver(15);
             Assert.Equal(0, CoinManager.Instance.ResultCoins);   // banked with the free coins at game over
             Assert.True(PlayerPrefs.GetInt("COINS") > coins && Active("Complete Result Coin Panel"));
+            Assert.Equal(PlayerPrefs.GetInt("COINS") - coins, int.Parse(Ui.completeResultCoin.text) + int.Parse(Ui.plusCompleteResultCoin.text));
+            Assert.NotEqual("0", Ui.plusCompleteResultCoin.text);   // the play coins banked, shown on the collected panel
             Assert.DoesNotContain("[ads]", Console(() => Run("click HandleCoinAdsButton\nwait 0.5")));
             NoErrors();
         }

@@ -19,6 +19,7 @@ namespace Tests
             Assert.False(Active("Ads Pass On"));
             var said = Console(() => Run("click \"Diamond 6 Button.PurchaseProduct\"\nclick \"Ads Pass Button.PurchaseProduct\""));
             Assert.Contains("rainbow_diamond_6 unpaid", said);
+            Assert.Contains("error: no public method AdsPassManager.OnAdsPass", Run("click CashRainbowDiamond12\nclick AdsPassManager.OnAdsPass"));   // goods come only from the store
             Assert.Equal(0, RainbowDiamondManager.Instance.RainbowDiamonds);
             Assert.False(AdsPassManager.Instance.AdsPass());
 

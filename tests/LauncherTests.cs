@@ -150,6 +150,7 @@ namespace Tests
         public void L7_BootServices_SignInAdsScreenAndTheDailyReset()
         {
             PlayGamesPlatform.Instance.SignOut();
+            Screen.SetResolution(1080, 1920, true);   // the device's own size, until the game sets its own
             Launch();
             ToStart();
             Assert.True(PlayGamesPlatform.Instance.IsAuthenticated());

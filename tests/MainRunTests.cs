@@ -84,6 +84,10 @@ namespace Tests
             Run("wait 0.3");
             Assert.Equal(100, ScoreManager.Instance.Score);
             Assert.True(Pc.timeToDestroyPlane > 2 + total * 0.4f);   // refilled by destroyTimeincreasePersent of the total
+            Assert.Equal("+ " + (total * Pc.destroyTimeincreasePersent).ToString("N1") + " SEC", Find<UIController>().increaseDestroyTimeText.text);
+            Pc.timeToDestroyPlane = total - 1.5f;   // a refill past the total: the notice tells what was added
+            Pc.SetPlaneIndex = 200;
+            Assert.Equal("+ 1.5 SEC", Find<UIController>().increaseDestroyTimeText.text);
             Assert.True(Pc.obstacleFrequency > obstacles);           // difficulty rose
             NoErrors();
         }

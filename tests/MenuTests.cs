@@ -278,8 +278,9 @@ namespace Tests
             Assert.Contains("text itemName: popgun.Korean", Run("show"));
             Run("click HandleShopExitButton\nclick HandleStartToOptionButton\nclick HandleSoundButton\nclick HandleMusicButton");
             Assert.True(SoundManager.Instance.IsMuted() && SoundManager.Instance.IsMusicMuted());
-            var said = Console(() => Run("click HandleOptionReviewButton\nclick HandleOptionRankingButton"));
+            var said = Console(() => Run("click HandleOptionReviewButton\nclick HandleOptionRankingButton\nclick HandleOptionShareButton"));
             Assert.Contains("OpenURL " + AppInfo.Instance.GooglePlayLink, said);
+            Assert.Contains("[share] \"" + AppInfo.Instance.GooglePlayLink + "\"", said);
             Assert.Contains("[gpgs] leaderboard UI", said);
 
             Relaunch();   // kept on the device

@@ -135,13 +135,12 @@ namespace Tests
             Assert.Equal(countdown, countdown.Where(shown.Contains));
         }
 
-        // One jump onto the next plane, on its side (the buttons swap after an exchange obstacle).
+        // One jump onto the next plane, on its side (the buttons swap after an exchange obstacle), as `show` tells.
         void Jump()
         {
             var npc = Gm.networkPlayerController;
             int at = Gm.currentJumpIndex;
-            var next = Gm.parentCreatedPlane.transform.Find((at + 1).ToString()).GetComponent<PlaneController>();
-            var side = next.plane.StartsWith("Right") ^ Gm.reversalButton ? "Right" : "Left";
+            var side = NextIsRight() ^ Exchanged() ? "Right" : "Left";   // steered by `show` alone
             Run("click Handle" + side + "ButtonPointDown\nclick Handle" + side + "ButtonPointUp");
             Assert.True(Until(() => npc.enableJump && !npc.disableTouch, 3));
             if (Gm.currentJumpIndex <= at) Wait(0.3f);   // a back-off obstacle moved the player back
@@ -244,6 +243,8 @@ namespace Tests
             Run("click HandleWithFriendJoinOrCreate\nclick HandleWithFriendGoMatchButton");
             Assert.True(Until(() => Active("Already Created Window"), 5));
             Assert.Null(PhotonNetwork.room);
+            Run("click HandleExitSmallMessage \"Already Created Window\"\nwait 1");   // the window's button hands it in
+            Assert.True(!Active("Already Created Window") && Active("With Friend Panel"));
             NoErrors();
         }
 

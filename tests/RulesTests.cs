@@ -226,8 +226,7 @@ namespace Tests
             while (gm.currentJumpIndex < gm.MaxPlaneAmount())
             {
                 int at = gm.currentJumpIndex;
-                var next = gm.parentCreatedPlane.transform.Find((at + 1).ToString()).GetComponent<PlaneController>();
-                var side = next.plane.StartsWith("Right") ^ gm.reversalButton ? "Right" : "Left";
+                var side = NextIsRight() ^ Exchanged() ? "Right" : "Left";
                 Run("click Handle" + side + "ButtonPointDown\nclick Handle" + side + "ButtonPointUp");
                 Assert.True(Until(() => npc.enableJump && !npc.disableTouch, 3));
                 if (gm.currentJumpIndex <= at) Until(() => false, 0.3f);   // a back-off obstacle moved the player back

@@ -105,12 +105,13 @@ namespace Tests
             Assert.Equal("Main", Player.CurrentScene);
         }
 
-        // The side of the plane ahead, as the player sees it.
-        public static bool NextIsRight() => Pc.parentPlane.transform.Find((Pc.currentJumpIndex + 1).ToString()).GetComponent<PlaneController>().plane.StartsWith("Right");
+        // The side of the plane ahead, and whether the buttons are exchanged, as `show` tells the player.
+        public static bool NextIsRight() => Run("show").Contains("next plane: Right");
+        public static bool Exchanged() => Run("show").Contains("buttons exchanged");
 
         public static void Jump(bool right)
         {
-            var side = right ^ Pc.reversalButton ? "Right" : "Left";   // exchanged buttons send the other side
+            var side = right ^ Exchanged() ? "Right" : "Left";   // exchanged buttons send the other side
             Run("click Handle" + side + "ButtonPointDown\nclick Handle" + side + "ButtonPointUp\nwait 0.2");
         }
 

@@ -16,7 +16,7 @@ namespace Host
         public readonly GameObject[] Planes, Tickets, Maps, Categories;
         public readonly GameObject[] ChestBoxes;   // Lv1-Lv5 and the rainbow box, then the character boxes
         public readonly GameObject[] ChestRewards; // what a chest shows: coin, normal card, gold card, point, rainbow diamond
-        public readonly GameObject Sparkle, Coin, FreeChest, NormalCard, Crown, Exchange, BackOffObstacle, Block, BackstepParticle, ChangeParticle;
+        public readonly GameObject Sparkle, Coin, FreeChest, NormalCard, Crown, Exchange, BackOffObstacle, BackstepParticle, ChangeParticle;
         public readonly ObstacleManager.Item[] ObstacleLevels;
         public readonly GameObject[] CoinShop, PointShop, DiamondShop;
         public readonly EnvironmentManager.EnvironmentPrefabs Scenery, Background, SecondBackground;
@@ -37,10 +37,9 @@ namespace Host
             Tickets = Enumerable.Range(1, 5).Select(i => { var t = Item("Chest Ticket " + i, typeof(ChestTicket)); t.GetComponent<ChestTicket>().chestLevel = i; return t; }).ToArray();
             Exchange = Item("Exchange Button", typeof(ExchangeButton), typeof(ObstacleController));
             BackOffObstacle = Item("Back Off", typeof(BackOff), typeof(ObstacleController));
-            Block = Item("Block", typeof(ObstacleController));
-            foreach (var o in new[] { Exchange, BackOffObstacle, Block }) o.GetComponent<ObstacleController>().obstacleName = o.name;
+            foreach (var o in new[] { Exchange, BackOffObstacle }) o.GetComponent<ObstacleController>().obstacleName = o.name;
             ObstacleLevels = new[] { new ObstacleManager.Item { Items = new[] { Exchange, BackOffObstacle } },
-                                     new ObstacleManager.Item { Items = new[] { Exchange, BackOffObstacle, Block } } };
+                                     new ObstacleManager.Item { Items = new[] { Exchange, BackOffObstacle } } };
             ChestBoxes = new[] { "Lv1", "Lv2", "Lv3", "Lv4", "Lv5", "Rainbow", "Character", "Rainbow Character" }.Select(n => SceneKit.Prefab(n + " Box", typeof(MeshRenderer), typeof(BoxCollider))).ToArray();
             ChestRewards = new[] { "Coin", "Normal Card", "Gold Card", "Point", "Rainbow Diamond" }.Select(n => SceneKit.Prefab(n + " Reward", typeof(MeshRenderer))).ToArray();
             Sparkle = SceneKit.Prefab("Sparkle", typeof(ParticleSystem));

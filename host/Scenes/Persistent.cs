@@ -130,7 +130,7 @@ namespace Host
             };
             if (c.isStyle.coin) l.coinFrequency = 0.02f;
             if (c.isStyle.obstacle) { l.obstacleFrequency = -0.005f; l.obstacleFrequencyIncrease = -0.0005f; l.maxObstacleFrequency = -0.01f; }
-            if (c.isStyle.time) { l.destroyTimeIncreasePersent = 1f; l.totalTimeToDestroyPlane = 0.2f; }
+            if (c.isStyle.time) { l.destroyTimeIncreasePersent = 0.01f; l.totalTimeToDestroyPlane = 0.2f; }
             if (c.isStyle.combo) { l.maximumTimeToComboDelay = 0.02f; l.increaseComboTime = 0.005f; }
             if (c.isStyle.lucky) { l.chestProbabilities = 0.1f; l.normalCardProbabilities = 0.002f; }
             SceneKit.Fill(g);

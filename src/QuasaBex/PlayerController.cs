@@ -424,7 +424,7 @@ namespace QuasaBex
                         hasValue.Add("onupdate", "HandleChargeTime");
                         iTween.ValueTo(this.gameObject, hasValue);
 
-                        var chargeValue = time1 + totalTimeToDestroyPlane * destroyTimeincreasePersent - totalTimeToDestroyPlane;
+                        var chargeValue = totalTimeToDestroyPlane - time1;
                         uiController.HandleTimeIncrease(chargeValue);
                     }
                     

@@ -951,6 +951,8 @@ namespace QuasaBex
                     // up to this run's earnings.
                     int resultCoin = CoinManager.Instance.FreeCoins;
                     CoinManager.Instance.SaveCoinsInFree();
+                    // The play coins too, before the ad-pass branch banks them.
+                    int adResultCoin = CoinManager.Instance.ResultCoins;
                     if (CoinManager.Instance.ResultCoins <= 0)
                     {
                         resultCoinPanel.SetActive(false);
@@ -1027,7 +1029,7 @@ namespace QuasaBex
                     Hashtable adResultPanel = new Hashtable();
                     adResultPanel.Add("ignoretimescale", true);
                     adResultPanel.Add("from", 0);
-                    adResultPanel.Add("to", CoinManager.Instance.ResultCoins);
+                    adResultPanel.Add("to", adResultCoin);
                     adResultPanel.Add("time", 0.5f);
                     adResultPanel.Add("onupdate", "HandleAdResultCoin");
                     iTween.ValueTo(this.gameObject, adResultPanel);
@@ -3963,7 +3965,7 @@ namespace QuasaBex
 
         public void HandleOptionShareButton()
         {
-
+            NativeShare.ShareText(AppInfo.Instance.GooglePlayLink);
         }
 
         public void HandleOptionRankingButton()

@@ -1,4 +1,5 @@
-// Stand-in for the native share plugin's static NativeShare.ShareTexture: prints what it would share.
+// Stand-in for the native share plugin: ShareTexture shares a screenshot, ShareText (the options
+// window's share of the store link) a text alone. Both print what they would share.
 using System;
 using UnityEngine;
 
@@ -8,5 +9,10 @@ public static class NativeShare
     {
         bool none = texture == null;
         Console.WriteLine("[share] " + (none ? 0 : texture.width) + "x" + (none ? 0 : texture.height) + " \"" + text + "\"");
+    }
+
+    public static void ShareText(string text)
+    {
+        Console.WriteLine("[share] \"" + text + "\"");
     }
 }

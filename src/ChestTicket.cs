@@ -14,7 +14,7 @@ public class ChestTicket : MonoBehaviour
 
     IEnumerator ParentPlaneSetting() //null 되어서 못가져오는경우가 있어서 강제 코루틴 실행
     {
-        while (gameObject.transform.parent.gameObject == null)
+        while (gameObject.transform.parent == null)
         {
             yield return null;
         }

@@ -11,12 +11,17 @@ public class Scroller : MonoBehaviour {
 	}
 
     /// <summary>
-    /// Each enable starts a new loop. Disabling the object stops its coroutines, so two loops never
-    /// run together.
+    /// Each enable starts a new loop. Disabling the object or this component stops its coroutines, so
+    /// two loops never run together.
     /// </summary>
     private void OnEnable()
     {
         StartCoroutine(CRScroller());
+    }
+
+    private void OnDisable()
+    {
+        StopAllCoroutines();
     }
     /// <summary>
     /// First rises at a speed picked at random each frame (2 to 6 units per second) up to

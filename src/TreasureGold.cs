@@ -21,6 +21,7 @@ public class TreasureGold : MonoBehaviour
 
     IEnumerator ChangeColor()
     {
+        if (colors.Length == 0) yield break;
         while (true)
         {
             for (int i = 0; i < colors.Length; i++)

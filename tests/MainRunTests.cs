@@ -117,6 +117,18 @@ namespace Tests
                 backedOff |= Pc.currentJumpIndex < at;
             }
             Assert.True(exchanged && backedOff);
+            var d = Host.MainData.Get();   // a piece that starts before it is given its plane waits for one, then tags it
+            foreach (var (piece, tag) in new[] { (d.Crown, "NEW RECORD"), (d.NormalCard, "NORMAL CARD"), (d.Tickets[0], "CHEST TICKET"),
+                                                 (d.FreeChest, "FREE CHEST"), (d.Exchange, "EXCHANGE BUTTON"), (d.BackOffObstacle, "BACK OFF") })
+            {
+                var plane = Pc.parentPlane.transform.Find((Pc.currentJumpIndex + 3).ToString()).GetComponent<PlaneController>();
+                var o = Object.Instantiate(piece, plane.transform.position + Vector3.up, Quaternion.identity);
+                Run("wait 0.1");
+                o.transform.SetParent(plane.transform);
+                Run("wait 0.1");
+                Assert.Equal(tag, plane.onPlane);
+                Object.Destroy(o);
+            }
             Assert.True(Pc.heart > 0);
             NoErrors();
         }

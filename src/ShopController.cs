@@ -533,8 +533,7 @@ public class ShopController : MonoBehaviour
         GameObject nearestChar = null;
         for (int i = 0; i < listCategory.Count; i++)
         {
-            // Measured against the item centre x, not cgcenterPoint.
-            float distance = Mathf.Abs(listCategory[i].transform.position.x - centerPoint.x);
+            float distance = Mathf.Abs(listCategory[i].transform.position.x - cgcenterPoint.x);
             if (distance < nearestDistance || nearestDistance < 0f)
             {
                 nearestDistance = distance;
@@ -639,7 +638,7 @@ public class ShopController : MonoBehaviour
             }
             else if (Input.GetMouseButton(0))
             {
-                if (Input.mousePosition.y > 1000)
+                if (Input.mousePosition.y > 1000 && startPos.y > 1000)
                 {
                     endPos = Input.mousePosition;
                     endTime = Time.time;
@@ -668,7 +667,7 @@ public class ShopController : MonoBehaviour
             
             if (Input.GetMouseButtonUp(0))
             {
-                if (Input.mousePosition.y > 1000 && hasMoved)
+                if (Input.mousePosition.y > 1000 && startPos.y > 1000 && hasMoved)
                 {
                     currentCategory = FindCategoryNearestToCenter();
                     float snapDistance = cgcenterPoint.x - currentCategory.transform.position.x;

@@ -40,9 +40,14 @@ namespace Tests
         {
             ToMain(owned: "Bolt");
             var cc = Find<CharactersController>();
+            cc.cgcenterPoint.x = 6;   // the map strip's centre stands apart from the characters'
             Run("click HandleCharacterListButton\nwait 0.3");
             Assert.True(Active("Character List") && !Active("Start Panel"));
             Assert.Equal("Cubie", cc.characterName.text);
+            var cubie = cc.parentCharacters.transform.GetChild(0).gameObject;
+            Run("touch 400 500\nmove 340 500\nmove 280 500\nmove 280 1100\nrelease\nwait 1");   // a character swipe released on the maps
+            Assert.True(cubie != null);   // the characters are not rebuilt
+            Drag(280, 400, 500);
             Drag(360, 40, 1100);   // the map categories: Zigzag's characters
             Assert.Equal("Shelly", cc.characterName.text);
             Assert.Contains("0 <size", cc.amountText.text);
@@ -206,7 +211,13 @@ namespace Tests
         {
             ToMain(coins: 150, diamonds: 2);
             var sc = Find<ShopController>();
-            Run("click HandleShopButton\nwait 0.3\nclick HandleShopBuyButton\nwait 1");   // popgun: 200 coins
+            sc.cgcenterPoint.x = 6;   // the tab strip's centre stands apart from the items'
+            Run("click HandleShopButton\nwait 0.3");
+            var popgun = sc.parentItems.transform.GetChild(0).gameObject;
+            Run("touch 400 500\nmove 340 500\nmove 280 500\nmove 280 1100\nrelease\nwait 1");   // an item swipe released on the tabs
+            Assert.True(popgun != null);   // the items are not rebuilt
+            Drag(280, 400, 500);
+            Run("click HandleShopBuyButton\nwait 1");   // popgun: 200 coins
             Assert.Equal(sc.lockBtn, sc.buyButtonBackground.GetComponent<Image>().color);
             Assert.Equal(150, Pref("COINS"));
             Assert.Equal(0, Pref("POPGUN"));

@@ -851,7 +851,7 @@ namespace QuasaBex
                 }
                 else if (Input.GetMouseButton(0))
                 {
-                    if (Input.mousePosition.y > 1000.0f && OnControl)
+                    if (Input.mousePosition.y > 1000.0f && OnControl && startPos.y > 1000.0f)
                     {
                         endPos = Input.mousePosition;
                         endTime = Time.time;
@@ -884,7 +884,7 @@ namespace QuasaBex
 
                 if (Input.GetMouseButtonUp(0))
                 {
-                    if (Input.mousePosition.y > 1000.0f && OnControl && hasMoved)
+                    if (Input.mousePosition.y > 1000.0f && OnControl && startPos.y > 1000.0f && hasMoved)
                     {
                         currentCategory = FindCategoryNearestToCenter();
 
@@ -1037,7 +1037,7 @@ namespace QuasaBex
 
             for (int i = 0; i < listCategory.Count; i++)
             {
-                float d = Mathf.Abs(listCategory[i].transform.position.x - centerPoint.x);
+                float d = Mathf.Abs(listCategory[i].transform.position.x - cgcenterPoint.x);
 
                 if (d < nearestDistance || nearestDistance < 0.0f)
                 {

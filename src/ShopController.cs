@@ -65,6 +65,7 @@ public class ShopController : MonoBehaviour
     private float endTime;
     private bool isCurrentCharacterRotating;
     private bool hasMoved;
+    private Coroutine snapRoutine, categorySnapRoutine;   // the running snaps, stopped when a new swipe snaps again
 
     #region Private vars
     private int currentCategoryIndex;
@@ -403,7 +404,8 @@ public class ShopController : MonoBehaviour
                     lastCurrentItem = currentItem;
                     currentItem = FindCharacterNearestToCenter();
                     float snapDistance = centerPoint.x - currentItem.transform.position.x;
-                    StartCoroutine(SnapAndRotate(snapDistance));
+                    if (snapRoutine != null) StopCoroutine(snapRoutine);
+                    snapRoutine = StartCoroutine(SnapAndRotate(snapDistance));
                 }
             }
 
@@ -671,7 +673,8 @@ public class ShopController : MonoBehaviour
                 {
                     currentCategory = FindCategoryNearestToCenter();
                     float snapDistance = cgcenterPoint.x - currentCategory.transform.position.x;
-                    StartCoroutine(CategorySnapAndRotate(snapDistance));
+                    if (categorySnapRoutine != null) StopCoroutine(categorySnapRoutine);
+                    categorySnapRoutine = StartCoroutine(CategorySnapAndRotate(snapDistance));
                 }
             }
             yield return null;

@@ -140,7 +140,10 @@ namespace Tests
         {
             ToMain(points: 5000, saves: ("NORMAL_HIGHSCORE", 40));
             Run("click HandleMapListButton\nwait 0.3");
-            Drag(400, 280, 500);
+            Run("touch 400 500\nmove 360 500\nmove 330 500\nrelease\nwait 0.1");   // swiped again before the snap ends
+            Drag(290, 280, 500);
+            var mc = Find<MapController>();
+            Assert.Contains(mc.parentMap.transform.Cast<Transform>(), m => Mathf.Abs(m.position.x - mc.centerPoint.x) < 0.01f);
             Assert.Contains("text uiMapName: zigzag.English", Run("show"));
             Run("click HandleChooseMap");   // Normal's best is under the 50 planes Zigzag asks: refused
             Assert.Equal(5000, Pref("POINTS"));
@@ -298,6 +301,11 @@ namespace Tests
             Run("wait 4\nclick StartButton\nwait 3");
             Assert.True(SoundManager.Instance.IsMuted() && SoundManager.Instance.IsMusicMuted());
             Assert.Contains("text startShop: shop.Korean", Run("show"));
+            PlayerPrefs.DeleteKey(LanguageController.CURRENT_LANGUAGE_KEY);   // no saved language: Korean throughout
+            Player.Load("Main");
+            Run("wait 3");
+            var lc = Find<LanguageController>();
+            Assert.True(lc.langs == Languages.Korean && lc.GoMultiplay() == lc.goMultiplay.Korean);
             Run("click HandleMusicButton\nclick HandlePowerButton\nwait 0.5");
             Assert.False(SoundManager.Instance.IsMusicMuted());
             Assert.True(Active("Power Off Panel"));

@@ -129,6 +129,7 @@ namespace QuasaBex
 
         private bool isCurrentCharacterRotating = false;
         private bool hasMoved = false;
+        private Coroutine snapRoutine, categorySnapRoutine;   // the running snaps, stopped when a new swipe snaps again
         private bool hasScroll = false;
 
         [HideInInspector]
@@ -719,7 +720,8 @@ namespace QuasaBex
                         // A positive distance means the nearest character sits left of centre, so
                         // every character shifts right by that amount.
                         float distance = centerPoint.x - currentCharacter.transform.position.x;
-                        StartCoroutine(SnapAndRotate(distance));
+                        if (snapRoutine != null) StopCoroutine(snapRoutine);
+                        snapRoutine = StartCoroutine(SnapAndRotate(distance));
                     }
                 }
 
@@ -889,7 +891,8 @@ namespace QuasaBex
                         currentCategory = FindCategoryNearestToCenter();
 
                         float distance = cgcenterPoint.x - currentCategory.transform.position.x;
-                        StartCoroutine(CategorySnapAndRotate(distance));
+                        if (categorySnapRoutine != null) StopCoroutine(categorySnapRoutine);
+                        categorySnapRoutine = StartCoroutine(CategorySnapAndRotate(distance));
                     }
                 }
 

@@ -431,13 +431,12 @@ namespace QuasaBex
 
         private void Start()
         {
-            // An unknown or missing saved value falls back to "KOR" here, so a first launch
-            // applies the Korean pack.
+            // A missing saved value is saved as "KOR" here, so a first launch applies the Korean
+            // pack and every later reader of the key agrees with it.
+            if (!PlayerPrefs.HasKey(CURRENT_LANGUAGE_KEY)) PlayerPrefs.SetString(CURRENT_LANGUAGE_KEY, "KOR");
             ApplyLanguagePack(PlayerPrefs.GetString(CURRENT_LANGUAGE_KEY, "KOR"));
 
-            // This re-reads the key without a default, so an absent key gives an empty string and
-            // selects English here. ApplyLanguagePack has already set langs, and this line then
-            // overrides it.
+            // ApplyLanguagePack has already set langs for a known value; any other falls to English.
             if (PlayerPrefs.GetString(CURRENT_LANGUAGE_KEY) == "KOR") langs = Languages.Korean;
             else langs = Languages.English;
         }
@@ -838,10 +837,10 @@ namespace QuasaBex
             {
                 switch (charData.specialType)
                 {
-                    // Type 0 has no special skill, so the label keeps whatever text it showed
-                    // before. A switch from a type 1 or 2 character to a type 0 character leaves
-                    // the old description visible. Types above 2 are treated the same way.
+                    // Type 0 has no special skill, so the label is cleared. Types above 2 keep
+                    // whatever text it showed before.
                     case 0:
+                        KoreanText(uiStuff.special, "");
                         break;
                     case 1:
                         KoreanText(uiStuff.special, specialguide.universal.Korean);
@@ -856,6 +855,7 @@ namespace QuasaBex
                 switch (charData.specialType)
                 {
                     case 0:
+                        EnglishText(uiStuff.special, "");
                         break;
                     case 1:
                         EnglishText(uiStuff.special, specialguide.universal.English);

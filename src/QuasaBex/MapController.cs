@@ -36,6 +36,7 @@ namespace QuasaBex {
 		endTime;
 
 		private bool hasMoved;
+		private Coroutine snapRoutine;   // the running snap, stopped when a new swipe snaps again
 
 		// 변수: character 씬 제어
 		[HideInInspector] public bool openedMapList;
@@ -198,7 +199,8 @@ namespace QuasaBex {
 				if (Input.GetMouseButtonUp (0) && hasMoved) {
 					currentMap = FindCharacterNearestToCenter ();
 					float deltaX = centerPoint.x - currentMap.transform.position.x;
-					StartCoroutine (SnapAndRotate (deltaX));
+					if (snapRoutine != null) StopCoroutine (snapRoutine);
+					snapRoutine = StartCoroutine (SnapAndRotate (deltaX));
 				}
 				
 				// Runs every frame, not just on input. currentMap must already be set by

@@ -74,9 +74,8 @@ public class WindowManager : MonoBehaviour
 
     private IEnumerator CRCloseWindow(GameObject _window, float _time)
     {
-        // WaitForSeconds counts scaled time, so deactivation follows game time rather than the
-        // tween's unscaled clock.
-        yield return new WaitForSeconds(_time);
+        // Real time, like the tween, so a window closed while paused is deactivated too.
+        yield return new WaitForSecondsRealtime(_time);
         _window.SetActive(false);
     }
 }

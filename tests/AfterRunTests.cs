@@ -110,8 +110,10 @@ namespace Tests
             Run("click HandleLevelUpOrPoint\nwait 0.5");
             Assert.True(Active("Level Up Window"));
             Assert.Equal("90% + 10%", Ui.levelUpWindowPercent.text);
+            Time.timeScale = 0;   // closed while the game stands still
             Run("click HandleExitLevelUpWindow\nwait 0.5");   // keep the points
             Assert.True(Active("Game Over Panel") && !Active("Level Up Window"));
+            Time.timeScale = 1;
             Assert.Equal(points + paid, PlayerPrefs.GetInt("POINTS"));
 
             Run("click HandleGameRestartButton\nwait 2.5");   // again: the points go into a level-up roll

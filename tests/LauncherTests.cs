@@ -107,6 +107,10 @@ namespace Tests
             Assert.True(VersionCheckManager.Instance.isSameVersion);
             Assert.False(Active("App Update Window"));
             Assert.True(Active("StartButton"));
+
+            Launch(ConnectivityOnly());   // the version request fails: the check still ends, no update is asked
+            ToStart();
+            Assert.True(VersionCheckManager.Instance.isSameVersion && Active("StartButton") && !Active("App Update Window"));
         }
 
         [Fact]

@@ -77,6 +77,10 @@ namespace Tests
             Pc.timeToDestroyPlane = 3.5f;
             Assert.True(Seen("Red Alert Panel", 1.5f));
             Pc.timeToDestroyPlane = total;
+            Run("wait 1");
+            Pc.timeToDestroyPlane = 3.5f;   // a second alert blinks again
+            Assert.True(Seen("Red Alert Panel", 1.5f));
+            Pc.timeToDestroyPlane = total;
             var obstacles = Pc.obstacleFrequency;
             for (int i = 0; i < 200 && ScoreManager.Instance.Score < 99; i++) Steer(1);
             Pc.timeToDestroyPlane = 2;

@@ -262,6 +262,14 @@ namespace Tests
             int coins = Pref("COINS");
             free = PlayARun(6);
             Assert.Equal(coins + free, Pref("COINS"));   // paid once
+            Environment.SetEnvironmentVariable("UNITY_WWW_BASE", ConnectivityOnly());   // no server time: the day's progress stands
+            Relaunch();
+            Run("wait 4\nclick StartButton\nwait 3");
+            int today = Pref(DailyRewardManager.TODAYCOINS);
+            coins = Pref("COINS");
+            free = PlayARun(6);
+            Assert.True(coins + free == Pref("COINS") && today + free == Pref(DailyRewardManager.TODAYCOINS));
+            Environment.SetEnvironmentVariable("UNITY_WWW_BASE", ServersUrl());
 
             var yesterday = DateTime.Now.AddDays(-1);   // the saves' day was yesterday: the server's date starts a new one
             PlayerPrefs.SetInt(DailyRewardManager.DAILYREWARDYEAR, yesterday.Year);

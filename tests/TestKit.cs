@@ -41,6 +41,17 @@ namespace Tests
             return servers = "http://127.0.0.1:" + http;
         }
 
+        // a server that answers only the connectivity check ("/"); every other request fails
+        public static string ConnectivityOnly()
+        {
+            int port = FreePort();
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            new System.Threading.Thread(() => { while (true) { var c = listener.GetContext(); c.Response.StatusCode = c.Request.Url.AbsolutePath == "/" ? 200 : 500; c.Response.Close(); } }) { IsBackground = true }.Start();
+            return "http://127.0.0.1:" + port;
+        }
+
         // A fresh engine: its own PlayerPrefs and cloud-save files, requests sent to wwwBase (default: the
         // stand-in servers), Random seeded, the host's scenes registered. Nothing loaded yet.
         public static void Fresh(string wwwBase = null, int seed = 1)

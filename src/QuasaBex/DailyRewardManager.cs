@@ -73,7 +73,7 @@ namespace QuasaBex
 
         /// <summary>
         /// Waits for internet, then requests the server time. A failed request leaves the date
-        /// fields at zero, and no daily check runs.
+        /// fields at zero, runs no daily check and loads the recorded day's progress.
         /// </summary>
         IEnumerator CRCheckCurrentTime()
         {
@@ -110,6 +110,10 @@ namespace QuasaBex
                     NowSec = Convert.ToInt32(CurrentSec);
 
                     CheckDailyReward();
+                }
+                else
+                {
+                    LoadDailyReward();
                 }
             }
         }

@@ -161,6 +161,7 @@ namespace QuasaBex
                 onInternet = false;
                 WindowManager.Instance.OpenWindow(uiStuff.disconnectedWindow, true);
             }
+            www.Dispose();
         }
 
         public void RefreshInternetCheck()

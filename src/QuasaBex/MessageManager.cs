@@ -59,9 +59,9 @@ namespace QuasaBex
                 "easetype", iTween.EaseType.spring
                 ));
 
-            // Waits out the 0.25 s slide before hiding the window and handing control to the UI
-            // controller.
-            yield return new WaitForSeconds(time);
+            // Waits out the 0.25 s slide, in real time like the tween, before hiding the window and
+            // handing control to the UI controller.
+            yield return new WaitForSecondsRealtime(time);
             levelUpWindow.SetActive(false);
             uIController.HandleExitChest(false);
         }

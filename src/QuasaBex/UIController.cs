@@ -3061,6 +3061,7 @@ namespace QuasaBex
                 redAlertPanel.SetActive(false);
             }
             redAlertPanel.SetActive(false);
+            onRedAlert = false;
         }
 
         public void HandleNewRecord()

@@ -115,7 +115,7 @@ namespace QuasaBex
 
         private void Start()
         {
-            CurrentVersion = Application.version.Substring(0, 5);
+            CurrentVersion = Application.version.Substring(0, Mathf.Min(5, Application.version.Length));
             StartCoroutine(CRVersionCheck());
         }
 
@@ -151,8 +151,10 @@ namespace QuasaBex
                 {
                     int index = www.text.IndexOf('>');
                     ReleaseVersion = www.text.Substring(index + 1, 5);
-                    completeVersionCheck = true;
                 }
+                // A failed request still ends the check; the release version stays unknown.
+                completeVersionCheck = true;
+                www.Dispose();
             }
         }
 
@@ -179,7 +181,8 @@ namespace QuasaBex
 
             while (!completeVersionCheck) { yield return null; }
 
-            if (ReleaseVersion.Trim().Equals(CurrentVersion))
+            // An unknown release version asks for no update.
+            if (string.IsNullOrEmpty(ReleaseVersion) || ReleaseVersion.Trim().Equals(CurrentVersion))
             {
                 isSameVersion = true;
             }
@@ -200,6 +203,8 @@ namespace QuasaBex
 
 #if UNITY_ANDROID
             url = AppInfo.Instance.GooglePlayLink;
+#elif UNITY_IOS
+            url = AppInfo.Instance.AppStoreLink;
 #endif
             Application.OpenURL(url);
         }

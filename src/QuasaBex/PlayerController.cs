@@ -2408,7 +2408,7 @@ namespace QuasaBex
                 cameraController.ShakeCamera(0);
 
                 SetComboCount = 0;
-                comboDelayTime = maximumTimeToComboDelay;
+                comboDelayTime = 0;
                 uiController.HeartEffectAnimation();
                 
                 // heart counts the misses still allowed, so with heart 2 the third miss ends the

@@ -18,6 +18,7 @@ namespace QuasaBex
         public GameObject levelingParent;
         public GameObject levelingParticle;
         public GameObject successOrFail;
+        private Coroutine successOrFailRoutine;   // the shown result's cleanup, stopped when a new result replaces it
         public GameObject levelingSuccess;
         public GameObject levelingFail;
         public ParticleSystem particle;
@@ -174,7 +175,8 @@ namespace QuasaBex
             {
                 Destroy(child.gameObject);
             }
-            StartCoroutine(CRSuccessOrFailParticle());
+            if (successOrFailRoutine != null) StopCoroutine(successOrFailRoutine);
+            successOrFailRoutine = StartCoroutine(CRSuccessOrFailParticle());
         }
 
         private IEnumerator CRSuccessOrFailParticle()

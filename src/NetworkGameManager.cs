@@ -1054,7 +1054,10 @@ public class NetworkGameManager : Photon.PunBehaviour
             }
             else
             {
-                photonView.RPC("RPCSetObstacleTypes", PhotonTargets.All, obstacleTypes[i]);
+                // The RPC to All runs here at once and adds the type itself, so the local add is taken back.
+                int type = obstacleTypes[i];
+                obstacleTypes.RemoveAt(i);
+                photonView.RPC("RPCSetObstacleTypes", PhotonTargets.All, type);
             }
 		}
     }
@@ -1142,9 +1145,12 @@ public class NetworkGameManager : Photon.PunBehaviour
             }
             else
             {
-				for (int i = 0; i < obstacleNumbers.Count; i++)
+				// The RPC to All runs here at once and adds each number back, so the drawn list is emptied first.
+				int[] drawn = obstacleNumbers.ToArray();
+				obstacleNumbers.Clear();
+				for (int i = 0; i < drawn.Length; i++)
 				{
-					photonView.RPC("RPCSetObstaclePlaneNumber", PhotonTargets.All, obstacleNumbers[i]);
+					photonView.RPC("RPCSetObstaclePlaneNumber", PhotonTargets.All, drawn[i]);
 				}
 			}
         }

@@ -371,6 +371,20 @@ namespace Tests
         }
 
         [Fact]
+        public void N8_TheOtherLeavesAfterRoundOne_RoundTwoIsPlayedAlone()
+        {
+            RandomRoom();
+            ReadyAndStart();
+            Steer();
+            Assert.True(Until(() => Active("Round Win"), 4));
+            remote.Send("click HandleExitPlayGame\nclick HandleLeaveRoom");
+            Assert.True(Until(() => Gm.currentRound == 2 && Gm.isGameStart && !Gm.isDual, 25));
+            Steer();
+            Assert.True(Until(() => Active("Win Panel"), 8));
+            NoErrors();
+        }
+
+        [Fact]
         public void N7_ShareTheMatchResult()
         {
             SoloWin();

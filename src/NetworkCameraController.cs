@@ -142,10 +142,10 @@ public class NetworkCameraController : Photon.PunBehaviour
     public void NetworkGamePlay()
     {
         newPosition = this.transform.position;
-        // These offsets are measured from originalPos, not from the camera, so the 10-unit setback
+        // These offsets are measured from the camera, as FixedUpdate measures, so the 10-unit setback
         // is kept while following.
-        initialDeltaX = playerTransform.position.x - originalPos.x;
-        initialDeltaZ = playerTransform.position.z - originalPos.z;
+        initialDeltaX = playerTransform.position.x - this.transform.position.x;
+        initialDeltaZ = playerTransform.position.z - this.transform.position.z;
 
         isPlaying = true;
     }

@@ -259,6 +259,8 @@ namespace Tests
                 PlayerPrefs.SetString(CharacterManager.CURRENT_CHARACTER_KEY, forMap[(int)Gm.gameMap]);
             });
             Assert.True(Active("Two Buttons Panel") ^ Active("Four Buttons Panel"));
+            var gap = Gm.networkPlayerController.transform.position - Find<NetworkCameraController>().transform.position;
+            Assert.True(gap.x > 9 && gap.x < 11 && gap.z > 9 && gap.z < 11, gap.ToString());   // the camera follows 10 back
             Assert.Equal(Gm.MaxPlaneAmount(), Gm.parentCreatedPlane.transform.childCount);   // the master's course, the same on both
             Assert.Contains("<color=yellow>Win 0</color> / Lose 0", Ask("show"));
             Assert.Equal(1, NetworkRecordManager.Instance.NetworkLose);   // counted in advance

@@ -1841,7 +1841,7 @@ public class NetworkGameManager : Photon.PunBehaviour
 
 		currentMap.transform.SetParent(parentEnvironment.transform);
 		currentMap.transform.localPosition = Vector3.zero;
-        currentMap.transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
+        currentMap.transform.localRotation = Quaternion.identity;
     }
 
     public void CreatePlayer()

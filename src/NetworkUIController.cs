@@ -946,7 +946,7 @@ public class NetworkUIController : Photon.MonoBehaviour
         InCounterEffect.Add("ignoretimescale", true);
         InCounterEffect.Add("x", Screen.width / 2);
         InCounterEffect.Add("time", moveTime);
-        InCounterEffect.Add("easytype", iTween.EaseType.easeInQuad);
+        InCounterEffect.Add("easetype", iTween.EaseType.easeInQuad);
 
         iTween.MoveTo(readyCounter.gameObject, InCounterEffect);
 
@@ -962,7 +962,7 @@ public class NetworkUIController : Photon.MonoBehaviour
         OutCounterEffect.Add("ignoretimescale", true);
         OutCounterEffect.Add("x", (float)Screen.width * -1.5f);
         OutCounterEffect.Add("time", moveTime);
-        OutCounterEffect.Add("easytype", iTween.EaseType.easeInQuad);
+        OutCounterEffect.Add("easetype", iTween.EaseType.easeInQuad);
 
         iTween.MoveTo(readyCounter.gameObject, OutCounterEffect);
 
@@ -1003,7 +1003,7 @@ public class NetworkUIController : Photon.MonoBehaviour
         InCounterEffect.Add("ignoretimescale", true);
         InCounterEffect.Add("x", Screen.width / 2);
         InCounterEffect.Add("time", moveTime);
-        InCounterEffect.Add("easytype", iTween.EaseType.easeInQuad);
+        InCounterEffect.Add("easetype", iTween.EaseType.easeInQuad);
 
         iTween.MoveTo(roundNotice.gameObject, InCounterEffect);
 
@@ -1018,7 +1018,7 @@ public class NetworkUIController : Photon.MonoBehaviour
         OutCounterEffect.Add("ignoretimescale", true);
         OutCounterEffect.Add("x", (float)Screen.width * -1.5f);
         OutCounterEffect.Add("time", moveTime);
-        OutCounterEffect.Add("easytype", iTween.EaseType.easeInQuad);
+        OutCounterEffect.Add("easetype", iTween.EaseType.easeInQuad);
 
         iTween.MoveTo(roundNotice.gameObject, OutCounterEffect);
 
@@ -1060,7 +1060,7 @@ public class NetworkUIController : Photon.MonoBehaviour
         InCounterEffect.Add("ignoretimescale", true);
         InCounterEffect.Add("x", Screen.width / 2);
         InCounterEffect.Add("time", moveTime);
-        InCounterEffect.Add("easytype", iTween.EaseType.easeInQuad);
+        InCounterEffect.Add("easetype", iTween.EaseType.easeInQuad);
 
         iTween.MoveTo(roundWinOrLose.gameObject, InCounterEffect);
 
@@ -1074,7 +1074,7 @@ public class NetworkUIController : Photon.MonoBehaviour
         OutCounterEffect.Add("ignoretimescale", true);
         OutCounterEffect.Add("x", (float)Screen.width * -1.5f);
         OutCounterEffect.Add("time", moveTime);
-        OutCounterEffect.Add("easytype", iTween.EaseType.easeInQuad);
+        OutCounterEffect.Add("easetype", iTween.EaseType.easeInQuad);
 
         iTween.MoveTo(roundWinOrLose.gameObject, OutCounterEffect);
 
@@ -1387,6 +1387,12 @@ public class NetworkUIController : Photon.MonoBehaviour
         }
 
         Texture2D texture = NetworkScreenshotSharer.Instance.CapturedScreenshot;
+        // The sprite and texture made at the previous game over are destroyed before new ones replace them.
+        if (captureTexture2d != null)
+        {
+            Destroy(sharerTexture2d.GetComponent<Image>().sprite);
+            Destroy(captureTexture2d);
+        }
         // Preview sprite uses rows 250 to 654 at full width, so the capture must be at least 655
         // pixels tall.
         Sprite capturedSprite = Sprite.Create(texture, new Rect(0f, 250, texture.width, 405), new Vector2(0.5f, 0.5f));

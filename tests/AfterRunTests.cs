@@ -46,7 +46,7 @@ namespace Tests
             int result = CoinManager.Instance.ResultCoins, coins = PlayerPrefs.GetInt("COINS");
             Assert.True(result > 0 && Active("Result Coin Panel"));
             Assert.Equal(result.ToString(), Ui.plusResultCoin.text);
-            Assert.Contains("[ads] rewarded ad shown", Console(() => Run("click HandleCoinAdsButton\nwait 0.5")));
+            Assert.Contains("[ads] rewarded ad shown", Console(() => Run("click HandleCoinAdsButton\nwait 2")));   // after the connectivity check answers
             Assert.Equal(coins + result, PlayerPrefs.GetInt("COINS"));
             Assert.True(Active("Complete Result Coin Panel") && !Active("Result Coin Panel"));
 

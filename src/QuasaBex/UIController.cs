@@ -3943,12 +3943,11 @@ namespace QuasaBex
         }
 
         /// <summary>
-        /// Uses scaled WaitForSeconds, while the slide ignores time scale. At time scale 0 the
-        /// window is never deactivated.
+        /// Waits in real time, like the slide, so a window closed at time scale 0 is deactivated too.
         /// </summary>
         IEnumerator CRITweenExitWindow(GameObject _window, float time)
         {
-            yield return new WaitForSeconds(time);
+            yield return new WaitForSecondsRealtime(time);
             _window.SetActive(false);
         }
         #endregion

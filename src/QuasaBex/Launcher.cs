@@ -180,7 +180,7 @@ namespace QuasaBex
 
             currentSliderValue = 0;
 
-            uiStuff.versionText.text = Application.version.ToString();
+            uiStuff.versionText.text = Application.version;
 
             uiStuff.startButton.SetActive (false);
             uiStuff.seleteLanguage.SetActive(false);
@@ -392,13 +392,12 @@ namespace QuasaBex
         }
         public void SelectKorean()
         {
-            // Same key string as CURRENT_LANGUAGE_KEY, written literally; both must stay equal.
-            PlayerPrefs.SetString("SOLROTO_CURRENT_LANGUAGE", "KOR");
+            PlayerPrefs.SetString(CURRENT_LANGUAGE_KEY, "KOR");
             CloseSelectLanguage();
         }
         public void SelectEnglish()
         {
-            PlayerPrefs.SetString("SOLROTO_CURRENT_LANGUAGE", "ENG");
+            PlayerPrefs.SetString(CURRENT_LANGUAGE_KEY, "ENG");
             CloseSelectLanguage();
         }
         #endregion

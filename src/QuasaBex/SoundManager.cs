@@ -130,7 +130,7 @@ namespace QuasaBex
             // Volume is shared among overlapping copies. With a max scale of 1.0, the third copy
             // plays at 1/3.
             if (autoScaleVolume && sound.simultaneousPlayCount > 0)
-                vol /= (float)sound.simultaneousPlayCount;
+                vol /= sound.simultaneousPlayCount;
 
             audioSource.PlayOneShot(sound.clip, vol);
             // The slot is freed after 70% of the clip, e.g. 1.4 s for a 2 s clip. A new copy may

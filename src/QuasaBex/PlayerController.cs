@@ -390,42 +390,40 @@ namespace QuasaBex
                     // the UI shows +5.
                     if (timeToDestroyPlane + totalTimeToDestroyPlane * destroyTimeincreasePersent < totalTimeToDestroyPlane)
                     {
-                        var time1 = timeToDestroyPlane;
-                        var time2 = timeToDestroyPlane + totalTimeToDestroyPlane * destroyTimeincreasePersent;
+                        var from = timeToDestroyPlane;
+                        var to = timeToDestroyPlane + totalTimeToDestroyPlane * destroyTimeincreasePersent;
 
                         // ReSharper disable once Unity.InefficientPropertyAccess
-                        var hasValue = new Hashtable();
-                        hasValue.Add("ignoretimescale", true);
-                        hasValue.Add("from", time1);
-                        hasValue.Add("to", time2);
-                        hasValue.Add("time", 0.2f);
+                        var tweenArgs = new Hashtable();
+                        tweenArgs.Add("ignoretimescale", true);
+                        tweenArgs.Add("from", from);
+                        tweenArgs.Add("to", to);
+                        tweenArgs.Add("time", 0.2f);
                         // iTween calls HandleChargeTime by name on this GameObject for each step,
                         // so that method must keep its name. With ignoretimescale the 0.2 s tween
                         // still runs while Time.timeScale is 0.
-                        hasValue.Add("onupdate", "HandleChargeTime");
-                        iTween.ValueTo(this.gameObject, hasValue);
+                        tweenArgs.Add("onupdate", "HandleChargeTime");
+                        iTween.ValueTo(this.gameObject, tweenArgs);
 
-                        var chargeValue = totalTimeToDestroyPlane * destroyTimeincreasePersent;
-                        uiController.HandleTimeIncrease(chargeValue);
+                        uiController.HandleTimeIncrease(totalTimeToDestroyPlane * destroyTimeincreasePersent);
                     }
                     else
                     {
                         // If the refill would pass the total, the timer tweens only up to the
                         // total.
-                        var time1 = timeToDestroyPlane;
-                        var time2 = totalTimeToDestroyPlane;
+                        var from = timeToDestroyPlane;
+                        var to = totalTimeToDestroyPlane;
 
                         // ReSharper disable once Unity.InefficientPropertyAccess
-                        var hasValue = new Hashtable();
-                        hasValue.Add("ignoretimescale", true);
-                        hasValue.Add("from", time1);
-                        hasValue.Add("to", time2);
-                        hasValue.Add("time", 0.2f);
-                        hasValue.Add("onupdate", "HandleChargeTime");
-                        iTween.ValueTo(this.gameObject, hasValue);
+                        var tweenArgs = new Hashtable();
+                        tweenArgs.Add("ignoretimescale", true);
+                        tweenArgs.Add("from", from);
+                        tweenArgs.Add("to", to);
+                        tweenArgs.Add("time", 0.2f);
+                        tweenArgs.Add("onupdate", "HandleChargeTime");
+                        iTween.ValueTo(this.gameObject, tweenArgs);
 
-                        var chargeValue = totalTimeToDestroyPlane - time1;
-                        uiController.HandleTimeIncrease(chargeValue);
+                        uiController.HandleTimeIncrease(totalTimeToDestroyPlane - from);
                     }
                     
                     Debug.Log("일정 플레인 도달, 게임 시간 회복");
@@ -462,7 +460,7 @@ namespace QuasaBex
             }
         }
         
-        private bool MakeButtonChangerObstacle()
+        private bool CanMakeButtonChangerObstacle()
         {
             if (buttonChangerObstacleCount <= 0)
             {
@@ -472,7 +470,7 @@ namespace QuasaBex
             return false;
         }
 
-        private bool MakeBackOffObstacle()
+        private bool CanMakeBackOffObstacle()
         {
             if (backOffObstacleCount <= 0)
             {
@@ -613,7 +611,7 @@ namespace QuasaBex
 
         public void GameStartSetting(bool choose = false, bool unique = false)
         {
-            GameObject envirFile = null;
+            GameObject environment = null;
             
             // Destroy takes effect at the end of the frame, so the old environment stays in place
             // for the rest of this frame.
@@ -626,10 +624,10 @@ namespace QuasaBex
             {
                 case Map.Normal:
                     {
-                        envirFile = Instantiate(GameManager.Instance.normal.environment, Vector3.zero, Quaternion.identity);
-                        envirFile.transform.SetParent(parentEnvironment.transform);
-                        envirFile.transform.localPosition = Vector3.zero;
-                        envirFile.transform.localRotation = new Quaternion(0,0,0,0);
+                        environment = Instantiate(GameManager.Instance.normal.environment, Vector3.zero, Quaternion.identity);
+                        environment.transform.SetParent(parentEnvironment.transform);
+                        environment.transform.localPosition = Vector3.zero;
+                        environment.transform.localRotation = new Quaternion(0,0,0,0);
 
                         // Map values are copied before CreatePlayer so the character's bonuses are
                         // added on top of them.
@@ -670,10 +668,10 @@ namespace QuasaBex
 
                 case Map.Zigzag:
                     {
-                        envirFile = Instantiate(GameManager.Instance.zigzag.environment, Vector3.zero, Quaternion.identity);
-                        envirFile.transform.SetParent(parentEnvironment.transform);
-                        envirFile.transform.localPosition = Vector3.zero;
-                        envirFile.transform.localRotation = new Quaternion(0, 0, 0, 0);
+                        environment = Instantiate(GameManager.Instance.zigzag.environment, Vector3.zero, Quaternion.identity);
+                        environment.transform.SetParent(parentEnvironment.transform);
+                        environment.transform.localPosition = Vector3.zero;
+                        environment.transform.localRotation = new Quaternion(0, 0, 0, 0);
 
                         totalTimeToDestroyPlane = GameManager.Instance.zigzag.totalTimeToDestroyPlane;
                         addCoins = GameManager.Instance.zigzag.coin;
@@ -712,10 +710,10 @@ namespace QuasaBex
 
                 case Map.FourColor:
                     {
-                        envirFile = Instantiate(GameManager.Instance.fourColor.environment, Vector3.zero, Quaternion.identity);
-                        envirFile.transform.SetParent(parentEnvironment.transform);
-                        envirFile.transform.localPosition = Vector3.zero;
-                        envirFile.transform.localRotation = new Quaternion(0, 0, 0, 0);
+                        environment = Instantiate(GameManager.Instance.fourColor.environment, Vector3.zero, Quaternion.identity);
+                        environment.transform.SetParent(parentEnvironment.transform);
+                        environment.transform.localPosition = Vector3.zero;
+                        environment.transform.localRotation = new Quaternion(0, 0, 0, 0);
 
                         totalTimeToDestroyPlane = GameManager.Instance.fourColor.totalTimeToDestroyPlane;
                         addCoins = GameManager.Instance.fourColor.coin;
@@ -767,7 +765,7 @@ namespace QuasaBex
         /// </summary>
         private IEnumerator CRCreatePlayer(bool choose, bool unique)
         {
-            var newCharacter = (Character)null;
+            Character newCharacter = null;
             bool uniqued = false;
 
             if (choose)
@@ -781,10 +779,10 @@ namespace QuasaBex
 
                         newCharacter = getPrefab.GetComponent<Character>();
 
-                        var selectedMeshFilter = getPrefab.GetComponent<MeshFilter>().sharedMesh;
-                        var selectedMeshRenderer = getPrefab.GetComponent<Renderer>().sharedMaterial;
-                        gameObject.GetComponent<MeshFilter>().mesh = selectedMeshFilter;
-                        gameObject.GetComponent<MeshRenderer>().material = selectedMeshRenderer;
+                        var selectedMesh = getPrefab.GetComponent<MeshFilter>().sharedMesh;
+                        var selectedMaterial = getPrefab.GetComponent<Renderer>().sharedMaterial;
+                        gameObject.GetComponent<MeshFilter>().mesh = selectedMesh;
+                        gameObject.GetComponent<MeshRenderer>().material = selectedMaterial;
                         originalColor = gameObject.GetComponent<Renderer>().material.color;
 
                         CharacterManager.Instance.currentCharacter = getPrefab;
@@ -804,10 +802,10 @@ namespace QuasaBex
 
                         newCharacter = getPrefab.GetComponent<Character>();
 
-                        var selectedMeshFilter = getPrefab.GetComponent<MeshFilter>().sharedMesh;
-                        var selectedMeshRenderer = getPrefab.GetComponent<Renderer>().sharedMaterial;
-                        gameObject.GetComponent<MeshFilter>().mesh = selectedMeshFilter;
-                        gameObject.GetComponent<MeshRenderer>().material = selectedMeshRenderer;
+                        var selectedMesh = getPrefab.GetComponent<MeshFilter>().sharedMesh;
+                        var selectedMaterial = getPrefab.GetComponent<Renderer>().sharedMaterial;
+                        gameObject.GetComponent<MeshFilter>().mesh = selectedMesh;
+                        gameObject.GetComponent<MeshRenderer>().material = selectedMaterial;
                         originalColor = gameObject.GetComponent<Renderer>().material.color;
 
                         CharacterManager.Instance.currentCharacter = getPrefab;
@@ -829,10 +827,10 @@ namespace QuasaBex
 
                             newCharacter = getPrefab.GetComponent<Character>();
 
-                            var selectedMeshFilter = getPrefab.GetComponent<MeshFilter>().sharedMesh;
-                            var selectedMeshRenderer = getPrefab.GetComponent<Renderer>().sharedMaterial;
-                            gameObject.GetComponent<MeshFilter>().mesh = selectedMeshFilter;
-                            gameObject.GetComponent<MeshRenderer>().material = selectedMeshRenderer;
+                            var selectedMesh = getPrefab.GetComponent<MeshFilter>().sharedMesh;
+                            var selectedMaterial = getPrefab.GetComponent<Renderer>().sharedMaterial;
+                            gameObject.GetComponent<MeshFilter>().mesh = selectedMesh;
+                            gameObject.GetComponent<MeshRenderer>().material = selectedMaterial;
                             originalColor = gameObject.GetComponent<Renderer>().material.color;
 
                             CharacterManager.Instance.currentCharacter = getPrefab;
@@ -850,10 +848,10 @@ namespace QuasaBex
 
                             newCharacter = getPrefab.GetComponent<Character>();
 
-                            var selectedMeshFilter = getPrefab.GetComponent<MeshFilter>().sharedMesh;
-                            var selectedMeshRenderer = getPrefab.GetComponent<Renderer>().sharedMaterial;
-                            gameObject.GetComponent<MeshFilter>().mesh = selectedMeshFilter;
-                            gameObject.GetComponent<MeshRenderer>().material = selectedMeshRenderer;
+                            var selectedMesh = getPrefab.GetComponent<MeshFilter>().sharedMesh;
+                            var selectedMaterial = getPrefab.GetComponent<Renderer>().sharedMaterial;
+                            gameObject.GetComponent<MeshFilter>().mesh = selectedMesh;
+                            gameObject.GetComponent<MeshRenderer>().material = selectedMaterial;
                             originalColor = gameObject.GetComponent<Renderer>().material.color;
 
                             CharacterManager.Instance.currentCharacter = getPrefab;
@@ -867,18 +865,18 @@ namespace QuasaBex
                     #region 맵을 만들 때                 
                     if (!unique)
                     {
-                        var hasValue = Random.Range(0f, 1f);
-                        if (hasValue <= GameManager.Instance.defaultSetting.uniqueFrequency && CharacterManager.Instance.normalMap.listUniqueCharacter.Count != 0)
+                        var roll = Random.Range(0f, 1f);
+                        if (roll <= GameManager.Instance.defaultSetting.uniqueFrequency && CharacterManager.Instance.normalMap.listUniqueCharacter.Count != 0)
                         {
                             var randPrefab = Random.Range(0, CharacterManager.Instance.getTotalCharacter.listUniqueCharacter.Count);
                             var getPrefab = CharacterManager.Instance.getTotalCharacter.listUniqueCharacter[randPrefab];
 
                             newCharacter = getPrefab.GetComponent<Character>();
 
-                            var selectedMeshFilter = getPrefab.GetComponent<MeshFilter>().sharedMesh;
-                            var selectedMeshRenderer = getPrefab.GetComponent<Renderer>().sharedMaterial;
-                            gameObject.GetComponent<MeshFilter>().mesh = selectedMeshFilter;
-                            gameObject.GetComponent<MeshRenderer>().material = selectedMeshRenderer;
+                            var selectedMesh = getPrefab.GetComponent<MeshFilter>().sharedMesh;
+                            var selectedMaterial = getPrefab.GetComponent<Renderer>().sharedMaterial;
+                            gameObject.GetComponent<MeshFilter>().mesh = selectedMesh;
+                            gameObject.GetComponent<MeshRenderer>().material = selectedMaterial;
                             originalColor = gameObject.GetComponent<Renderer>().material.color;
 
                             CharacterManager.Instance.currentCharacter = getPrefab;
@@ -892,10 +890,10 @@ namespace QuasaBex
 
                             newCharacter = getPrefab.GetComponent<Character>();
 
-                            var selectedMeshFilter = getPrefab.GetComponent<MeshFilter>().sharedMesh;
-                            var selectedMeshRenderer = getPrefab.GetComponent<Renderer>().sharedMaterial;
-                            gameObject.GetComponent<MeshFilter>().mesh = selectedMeshFilter;
-                            gameObject.GetComponent<MeshRenderer>().material = selectedMeshRenderer;
+                            var selectedMesh = getPrefab.GetComponent<MeshFilter>().sharedMesh;
+                            var selectedMaterial = getPrefab.GetComponent<Renderer>().sharedMaterial;
+                            gameObject.GetComponent<MeshFilter>().mesh = selectedMesh;
+                            gameObject.GetComponent<MeshRenderer>().material = selectedMaterial;
                             originalColor = gameObject.GetComponent<Renderer>().material.color;
 
                             CharacterManager.Instance.currentCharacter = getPrefab;
@@ -910,10 +908,10 @@ namespace QuasaBex
 
                         newCharacter = getPrefab.GetComponent<Character>();
 
-                        var selectedMeshFilter = getPrefab.GetComponent<MeshFilter>().sharedMesh;
-                        var selectedMeshRenderer = getPrefab.GetComponent<Renderer>().sharedMaterial;
-                        gameObject.GetComponent<MeshFilter>().mesh = selectedMeshFilter;
-                        gameObject.GetComponent<MeshRenderer>().material = selectedMeshRenderer;
+                        var selectedMesh = getPrefab.GetComponent<MeshFilter>().sharedMesh;
+                        var selectedMaterial = getPrefab.GetComponent<Renderer>().sharedMaterial;
+                        gameObject.GetComponent<MeshFilter>().mesh = selectedMesh;
+                        gameObject.GetComponent<MeshRenderer>().material = selectedMaterial;
                         originalColor = gameObject.GetComponent<Renderer>().material.color;
 
                         CharacterManager.Instance.currentCharacter = getPrefab;
@@ -1372,7 +1370,7 @@ namespace QuasaBex
             planeCount++;
             GameObject createPlanePrefab;            
             var createPlaneType = string.Empty;
-            var plane = string.Empty;
+            var originalPlane = string.Empty;
 
             #region Create Plane
 
@@ -1398,13 +1396,13 @@ namespace QuasaBex
                 if (leftOrRight == 0)
                 {
                     createPlanePrefab = leftPlanePrefab;
-                    plane = "LeftPlane";
+                    originalPlane = "LeftPlane";
 
                     // These cases must match the button colours in CRCreateFourColorPlaneButton. 0
                     // keeps every slot, 1 swaps LeftPlane and RightPlane, 2 swaps LeftPlane and
                     // RightSecondPlane, 3 swaps LeftSecondPlane and RightPlane, 4 swaps
                     // LeftSecondPlane and RightSecondPlane. createPlaneType is the slot the player
-                    // has to answer; plane keeps the prefab's own slot.
+                    // has to answer; originalPlane keeps the prefab's own slot.
                     if (fourColorChangerNumber == 0 || fourColorChangerNumber == 3 || fourColorChangerNumber == 4)
                     {
                         createPlaneType = "LeftPlane";
@@ -1421,7 +1419,7 @@ namespace QuasaBex
                 else if (leftOrRight == 1)
                 {
                     createPlanePrefab = rightPlanePrefab;
-                    plane = "RightPlane";
+                    originalPlane = "RightPlane";
 
                     if (fourColorChangerNumber == 0 || fourColorChangerNumber == 2 || fourColorChangerNumber == 4)
                     {
@@ -1439,7 +1437,7 @@ namespace QuasaBex
                 else if (leftOrRight == 2)
                 {
                     createPlanePrefab = leftSecondPlanePrefab;
-                    plane = "LeftSecondPlane";
+                    originalPlane = "LeftSecondPlane";
 
                     if (fourColorChangerNumber == 0 || fourColorChangerNumber == 1 || fourColorChangerNumber == 2)
                     {
@@ -1457,7 +1455,7 @@ namespace QuasaBex
                 else
                 {
                     createPlanePrefab = rightSecondPlanePrefab;
-                    plane = "RightSecondPlane";
+                    originalPlane = "RightSecondPlane";
 
                     if (fourColorChangerNumber == 0 || fourColorChangerNumber == 1 || fourColorChangerNumber == 3)
                     {
@@ -1544,7 +1542,7 @@ namespace QuasaBex
             if (!startEnvironmentPrefab)
             {                
                 // Random Animated Mesh
-                var meshPosition = new Vector3(currentPlanePosition.x, currentPlanePosition.y, currentPlanePosition.z) + new Vector3(0, 0, 1) + new Vector3(0, -5, 0) + new Vector3(-8, 0, 0);
+                var meshPosition = currentPlanePosition + new Vector3(0, 0, 1) + new Vector3(0, -5, 0) + new Vector3(-8, 0, 0);
 
                 // Placed once, on the first plane created, with a fixed rotation since the path
                 // starts out going right.
@@ -1557,16 +1555,16 @@ namespace QuasaBex
                 // Random Background Assets
                 var randomPrefab = Random.Range(0, 2);
 
-                var backgroundPrfabPosition1 = meshPosition + currentDirection * Random.Range(3f, 4f) + Vector3.up * 4.7f + Vector3.forward * Random.Range(0.5f, 1.5f);
+                var backgroundPrefabPosition1 = meshPosition + currentDirection * Random.Range(3f, 4f) + Vector3.up * 4.7f + Vector3.forward * Random.Range(0.5f, 1.5f);
                 GameObject backgroundPrefab1;
 
                 if (randomPrefab == 0)
                 {
-                    backgroundPrefab1 = Instantiate(EnvironmentManager.Instance.BackgroundEnvironment(), backgroundPrfabPosition1, Quaternion.Euler(0.0f, 180.0f, 0.0f));
+                    backgroundPrefab1 = Instantiate(EnvironmentManager.Instance.BackgroundEnvironment(), backgroundPrefabPosition1, Quaternion.Euler(0.0f, 180.0f, 0.0f));
                 }
                 else
                 {
-                    backgroundPrefab1 = Instantiate(EnvironmentManager.Instance.SecondBackgroundEnvironment(), backgroundPrfabPosition1, Quaternion.Euler(0.0f, 180.0f, 0.0f));
+                    backgroundPrefab1 = Instantiate(EnvironmentManager.Instance.SecondBackgroundEnvironment(), backgroundPrefabPosition1, Quaternion.Euler(0.0f, 180.0f, 0.0f));
                 }
                 
                 backgroundPrefab1.GetComponent<BackgroundEnvironment>().count = EnvironmentManager.Instance.count;
@@ -1664,7 +1662,7 @@ namespace QuasaBex
             currentPlane = Instantiate(createPlanePrefab, currentPlanePosition, Quaternion.identity);
             currentPlane.GetComponent<PlaneController>().direction = currentDirection;
             currentPlane.GetComponent<PlaneController>().plane = createPlaneType;
-            currentPlane.GetComponent<PlaneController>().originalPlane = plane;
+            currentPlane.GetComponent<PlaneController>().originalPlane = originalPlane;
             currentPlane.GetComponent<PlaneController>().planeNumber = planeCount;
             // Planes are named by their plane number. The jump, move and back-step code finds them
             // with Find on that string, so this name must stay equal to planeCount.
@@ -1709,17 +1707,17 @@ namespace QuasaBex
                     planeSizeYLocalScale = rightPlanePrefab.transform.localScale.y / 2;
                 }
 
-                var tempObstacle = Instantiate(ItemManager.Instance.highScorePrefab, currentPlane.transform.position + new Vector3(0, 0.25f, 0) + Vector3.up * planeSizeYLocalScale, Quaternion.identity);
-                tempObstacle.transform.SetParent(currentPlane.transform);
-                tempObstacle.name = "HighScore Crown";
+                var crown = Instantiate(ItemManager.Instance.highScorePrefab, currentPlane.transform.position + new Vector3(0, 0.25f, 0) + Vector3.up * planeSizeYLocalScale, Quaternion.identity);
+                crown.transform.SetParent(currentPlane.transform);
+                crown.name = "HighScore Crown";
             }
 
             if (!genHighScore)
             {
                 if (allowCreatingGold)
                 {
-                    var hasValue = Random.Range(0f, 1f);
-                    if (hasValue <= coinFrequency)
+                    var roll = Random.Range(0f, 1f);
+                    if (roll <= coinFrequency)
                     {
                         genCoin = true;
 
@@ -1746,8 +1744,8 @@ namespace QuasaBex
                     // delete-obstacle ability is still running.
                     if (deleteObstacleCount <= 0 && planeCount >= 50)
                     {
-                        var hasValue = Random.Range(0f, 1f);
-                        if (hasValue <= obstacleFrequency)
+                        var roll = Random.Range(0f, 1f);
+                        if (roll <= obstacleFrequency)
                         {
                             // genObs is set before the spacing checks. A plane whose exchange or
                             // back-off obstacle is blocked by spacing stays empty: no chest, free
@@ -1770,7 +1768,7 @@ namespace QuasaBex
 
                             if (obs.GetComponent<ExchangeButton>() == enabled)
                             {
-                                if (MakeButtonChangerObstacle())
+                                if (CanMakeButtonChangerObstacle())
                                 {
                                     currentObstacle = Instantiate(obs, currentPlane.transform.position + new Vector3(0, 0.05f, 0) + Vector3.up * planeSizeYLocalScale, Quaternion.identity);
                                     currentObstacle.transform.SetParent(currentPlane.transform);
@@ -1792,7 +1790,7 @@ namespace QuasaBex
                             }
                             else if (obs.GetComponent<BackOff>() == enabled)
                             {
-                                if (MakeBackOffObstacle())
+                                if (CanMakeBackOffObstacle())
                                 {
                                     currentObstacle = Instantiate(obs, currentPlane.transform.position + new Vector3(0, 0.25f, 0) + Vector3.up * planeSizeYLocalScale, Quaternion.identity);
                                     currentObstacle.transform.SetParent(currentPlane.transform);
@@ -1834,9 +1832,9 @@ namespace QuasaBex
                 // chest ticket spawns per run.
                 if (allowCreatingChestTicket && !genCoin && !genObs && !wasCreatedChest)
                 {
-                    var hasValue = Random.Range(0f, 1f);
+                    var roll = Random.Range(0f, 1f);
 
-                    if (hasValue <= chestProbabilities)
+                    if (roll <= chestProbabilities)
                     {
                         genChestTicket = true;
                         wasCreatedChest = true;
@@ -1995,8 +1993,8 @@ namespace QuasaBex
                 // wasCreatedFreeChest is never cleared here.
                 if (allowCreatingFreeChest && !genCoin && !genObs && !genChestTicket && !wasCreatedFreeChest && planeCount >= minimumPlaneNumberOfCreateItem)
                 {
-                    var hasValue = Random.Range(0f, 1f);
-                    if (hasValue <= freeChestProbabilities)
+                    var roll = Random.Range(0f, 1f);
+                    if (roll <= freeChestProbabilities)
                     {
                         genFreeChest = true;
                         wasCreatedFreeChest = true;
@@ -2012,15 +2010,15 @@ namespace QuasaBex
                             planeSizeYLocalScale = rightPlanePrefab.transform.localScale.y / 2;
                         }
 
-                        var tempObstacle = Instantiate(freeChest, currentPlane.transform.position + new Vector3(0, 0.4f, 0) + Vector3.up * planeSizeYLocalScale, Quaternion.identity);
-                        tempObstacle.transform.SetParent(currentPlane.transform);
+                        var freeChestItem = Instantiate(freeChest, currentPlane.transform.position + new Vector3(0, 0.4f, 0) + Vector3.up * planeSizeYLocalScale, Quaternion.identity);
+                        freeChestItem.transform.SetParent(currentPlane.transform);
                     }
                 }
 
                 if (allowCreatingNormalCard && !genCoin && !genObs && !genChestTicket && !genFreeChest && planeCount >= minimumPlaneNumberOfCreateItem)
                 {
-                    var hasValue = Random.Range(0f, 1f);
-                    if (hasValue <= normalCardProbabilities)
+                    var roll = Random.Range(0f, 1f);
+                    if (roll <= normalCardProbabilities)
                     {
                         float planeSizeYLocalScale;
 
@@ -2033,8 +2031,8 @@ namespace QuasaBex
                             planeSizeYLocalScale = rightPlanePrefab.transform.localScale.y / 2;
                         }
 
-                        var tempObstacle = Instantiate(ItemManager.Instance.normalCard, currentPlane.transform.position + new Vector3(0, 0.25f, 0) + Vector3.up * planeSizeYLocalScale, Quaternion.identity);
-                        tempObstacle.transform.SetParent(currentPlane.transform);
+                        var card = Instantiate(ItemManager.Instance.normalCard, currentPlane.transform.position + new Vector3(0, 0.25f, 0) + Vector3.up * planeSizeYLocalScale, Quaternion.identity);
+                        card.transform.SetParent(currentPlane.transform);
                     }
                 }
             }
@@ -2375,16 +2373,16 @@ namespace QuasaBex
         /// </summary>
         private IEnumerator CRChangeCharacterColor()
         {
-            int count = 3;
+            int flashesLeft = 3;
             
-            while (count > 0)
+            while (flashesLeft > 0)
             {
                 gameObject.GetComponent<MeshRenderer>().material.color = originalColor;
                 yield return new WaitForSeconds(0.1f);
                 gameObject.GetComponent<MeshRenderer>().material.color = failColor;
                 yield return new WaitForSeconds(0.1f);
                 gameObject.GetComponent<MeshRenderer>().material.color = originalColor;
-                count--;
+                flashesLeft--;
             }
         }
 
@@ -2745,18 +2743,17 @@ namespace QuasaBex
                         var to = totalTimeToDestroyPlane;
 
                         // ReSharper disable once Unity.InefficientPropertyAccess
-                        var hasValue = new Hashtable();
-                        hasValue.Add("ignoretimescale", true);
-                        hasValue.Add("from", from);
-                        hasValue.Add("to", to);
-                        hasValue.Add("time", 0.2f);
-                        hasValue.Add("onupdate", "HandleChargeTime");
-                        iTween.ValueTo(this.gameObject, hasValue);
+                        var tweenArgs = new Hashtable();
+                        tweenArgs.Add("ignoretimescale", true);
+                        tweenArgs.Add("from", from);
+                        tweenArgs.Add("to", to);
+                        tweenArgs.Add("time", 0.2f);
+                        tweenArgs.Add("onupdate", "HandleChargeTime");
+                        iTween.ValueTo(this.gameObject, tweenArgs);
 
                         // The UI shows the amount actually refilled: with a 10 s total and 3.5 s
                         // left it shows 6.5.
-                        var calculate = totalTimeToDestroyPlane - timeToDestroyPlane;                        
-                        uiController.HandleTimeIncrease(calculate);
+                        uiController.HandleTimeIncrease(totalTimeToDestroyPlane - timeToDestroyPlane);
                     }
                     break;
             }

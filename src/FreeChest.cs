@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class FreeChest : MonoBehaviour
 {
-    private const string ticket = "FREE CHEST";
+    private const string freeChest = "FREE CHEST";
 
     void Start()
     {
@@ -20,7 +20,7 @@ public class FreeChest : MonoBehaviour
 
         var parentPlane = gameObject.transform.parent.gameObject.GetComponent<PlaneController>();
         // Only the tag reaches the tile, and no chest level is passed.
-        parentPlane.onPlane = ticket;
+        parentPlane.onPlane = freeChest;
     }
 
     private void Update()

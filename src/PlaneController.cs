@@ -141,7 +141,7 @@ public class PlaneController : MonoBehaviour
     /// true shows the tile and false hides it. In single play, the tile under the current plane
     /// index is never touched, so the player stays on a visible tile during the pause.
     /// </summary>
-    public void SetPauseActive(bool paused)
+    public void SetPauseActive(bool active)
     {
         if (SinglePlay())
         {
@@ -149,7 +149,7 @@ public class PlaneController : MonoBehaviour
             // throws here.
             if (planeNumber != playerController.currentPlaneIndex)
             {
-                if (paused)
+                if (active)
                 {
                     gameObject.SetActive(true);
                 }

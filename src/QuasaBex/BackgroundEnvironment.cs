@@ -20,7 +20,7 @@ namespace QuasaBex
 
         IEnumerator CRDestroyTimer()
         {
-            if (PlayerPrefs.GetString("QUASABEX_PLAY_TYPE") == "SINGLEPLAY")
+            if (PlayerPrefs.GetString(GameManager.PLAYTYPE_KEY) == "SINGLEPLAY")
             {
                 // Waits until the manager's count is more than 3 past this one; e.g. count 5 is
                 // destroyed when the manager reaches 9.

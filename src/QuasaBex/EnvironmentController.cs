@@ -21,7 +21,7 @@ namespace QuasaBex
 
         IEnumerator CRDestroyTimer()
         {
-            if (PlayerPrefs.GetString("QUASABEX_PLAY_TYPE") == "SINGLEPLAY")
+            if (PlayerPrefs.GetString(GameManager.PLAYTYPE_KEY) == "SINGLEPLAY")
             {
                 // Same rule as BackgroundEnvironment: gone when the manager is more than 3 past count.
                 while (EnvironmentManager.Instance.count - count <= 3)

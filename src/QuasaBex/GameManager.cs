@@ -502,7 +502,7 @@ namespace QuasaBex
         void Reset()
         {
             // A missing key reads 0, giving Normal; values other than 0–2 leave map unchanged.
-            switch (PlayerPrefs.GetInt("CURRENT_MAP"))
+            switch (PlayerPrefs.GetInt(MapController.CURRENT_MAP))
             {
                 case 0: map = Map.Normal; break;
                 case 1: map = Map.Zigzag; break;

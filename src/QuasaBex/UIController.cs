@@ -386,7 +386,7 @@ namespace QuasaBex
             ItemManager.NormalCardUpdated += NormalCardUpdated;
             ItemManager.GoldCardUpdated += GoldCardUpdated;
             SoundManager.MuteStatusChanged += UpdateMuteButtons;
-            SoundManager.MusicMuteStatusChanged += UpdateMusicMuteButtons; ;
+            SoundManager.MusicMuteStatusChanged += UpdateMusicMuteButtons;
             PointManager.PointsUpdated += PointsUpdated;
             RainbowDiamondManager.RainbowDiamondUpdated += RainbowDiamondUpdated;
         }
@@ -994,13 +994,13 @@ namespace QuasaBex
                     // Each ValueTo counts a label up from 0 over 0.5 s, ignoring time scale, so it
                     // still runs if the game is paused. The onupdate names must match the handler
                     // methods below.
-                    Hashtable resultScore = new Hashtable();
-                    resultScore.Add("ignoretimescale", true);
-                    resultScore.Add("from", 0);
-                    resultScore.Add("to", ScoreManager.Instance.HighScore());
-                    resultScore.Add("time", 0.5f);
-                    resultScore.Add("onupdate", "HandleHighScore");
-                    iTween.ValueTo(this.gameObject, resultScore);
+                    Hashtable highScorePanel = new Hashtable();
+                    highScorePanel.Add("ignoretimescale", true);
+                    highScorePanel.Add("from", 0);
+                    highScorePanel.Add("to", ScoreManager.Instance.HighScore());
+                    highScorePanel.Add("time", 0.5f);
+                    highScorePanel.Add("onupdate", "HandleHighScore");
+                    iTween.ValueTo(this.gameObject, highScorePanel);
 
                     Hashtable totalCoinPanel = new Hashtable();
                     totalCoinPanel.Add("ignoretimescale", true);
@@ -1010,13 +1010,13 @@ namespace QuasaBex
                     totalCoinPanel.Add("onupdate", "HandleTotalCoin");
                     iTween.ValueTo(this.gameObject, totalCoinPanel);
 
-                    Hashtable topScore = new Hashtable();
-                    topScore.Add("ignoretimescale", true);
-                    topScore.Add("from", 0);
-                    topScore.Add("to", ScoreManager.Instance.Score);
-                    topScore.Add("time", 0.5f);
-                    topScore.Add("onupdate", "HandleResultScore");
-                    iTween.ValueTo(this.gameObject, topScore);
+                    Hashtable scoreResultPanel = new Hashtable();
+                    scoreResultPanel.Add("ignoretimescale", true);
+                    scoreResultPanel.Add("from", 0);
+                    scoreResultPanel.Add("to", ScoreManager.Instance.Score);
+                    scoreResultPanel.Add("time", 0.5f);
+                    scoreResultPanel.Add("onupdate", "HandleResultScore");
+                    iTween.ValueTo(this.gameObject, scoreResultPanel);
 
                     Hashtable coinResultPanel = new Hashtable();
                     coinResultPanel.Add("ignoretimescale", true);
@@ -1593,7 +1593,7 @@ namespace QuasaBex
                     else
                     {
                         levelingCharacterLevel.gameObject.SetActive(true);
-                        levelingCharacterLevelText.text = "Level " + (PlayerPrefs.GetInt(CharacterManager.Instance.newCharacter.GetComponent<Character>().englishName)).ToString();
+                        levelingCharacterLevelText.text = "Level " + PlayerPrefs.GetInt(CharacterManager.Instance.newCharacter.GetComponent<Character>().englishName).ToString();
                         MessageManager.Instance.EnterLevelUpWindow();
                         levelingCharInfoBefore.SetActive(false);
                         levelingCharInfoAfter.SetActive(false);
@@ -1636,7 +1636,7 @@ namespace QuasaBex
                 else
                 {
                     levelingCharacterLevel.gameObject.SetActive(true);
-                    levelingCharacterLevelText.text = "Level " + (PlayerPrefs.GetInt(CharacterManager.Instance.newCharacter.GetComponent<Character>().englishName)).ToString();
+                    levelingCharacterLevelText.text = "Level " + PlayerPrefs.GetInt(CharacterManager.Instance.newCharacter.GetComponent<Character>().englishName).ToString();
                     MessageManager.Instance.EnterLevelUpWindow();
                     levelingCharInfoBefore.SetActive(false);
                     levelingCharInfoAfter.SetActive(false);
@@ -1871,8 +1871,8 @@ namespace QuasaBex
 
         public void HandleNormalCardLevelUpAtList()
         {
-            Character chestContents = CharacterManager.Instance.chooseCharacter.GetComponent<Character>();
-            int charLevel = PlayerPrefs.GetInt(chestContents.englishName);
+            Character chooseCharacter = CharacterManager.Instance.chooseCharacter.GetComponent<Character>();
+            int charLevel = PlayerPrefs.GetInt(chooseCharacter.englishName);
             Debug.Log("일반 레벨업 카드 1개 소모");
             // One card is taken before the roll, so the card is used whether the level-up succeeds
             // or fails.
@@ -1899,8 +1899,8 @@ namespace QuasaBex
 
         public void HandleGoldCardLevelUpAtList()
         {
-            Character chestContents = CharacterManager.Instance.chooseCharacter.GetComponent<Character>();
-            int charLevel = PlayerPrefs.GetInt(chestContents.englishName);
+            Character chooseCharacter = CharacterManager.Instance.chooseCharacter.GetComponent<Character>();
+            int charLevel = PlayerPrefs.GetInt(chooseCharacter.englishName);
             Debug.Log("골드 레벨업 카드 1개 소모");
             ItemManager.Instance.RemoveGoldCard(1);
             levelUpLevelAtList.gameObject.SetActive(true);
@@ -1936,13 +1936,13 @@ namespace QuasaBex
         /// </summary>
         void HandleLevelingComplete()
         {
-            Character chooseCharacter = CharacterManager.Instance.newCharacter.GetComponent<Character>();
+            Character chestContents = CharacterManager.Instance.newCharacter.GetComponent<Character>();
 
             if (CharacterManager.Instance.charLevelupSuccess)
             {
                 Debug.Log("레벨업 성공시 애니메이션 및 사운드");
-                levelingCharacterLevelText.text = "Level " + (PlayerPrefs.GetInt(chooseCharacter.englishName)).ToString();
-                CharacterLevelParticle(PlayerPrefs.GetInt(chooseCharacter.englishName));
+                levelingCharacterLevelText.text = "Level " + PlayerPrefs.GetInt(chestContents.englishName).ToString();
+                CharacterLevelParticle(PlayerPrefs.GetInt(chestContents.englishName));
                 SoundManager.Instance.PlaySound(SoundManager.Instance.levelingSuccess, true);
             }
             else
@@ -1974,7 +1974,7 @@ namespace QuasaBex
             if (CharacterManager.Instance.charLevelupSuccess)
             {
                 Debug.Log("레벨업 성공시 애니메이션 및 사운드");
-                levelUpLevelAtList.text = "Level " + (PlayerPrefs.GetInt(chooseCharacter.englishName)).ToString();
+                levelUpLevelAtList.text = "Level " + PlayerPrefs.GetInt(chooseCharacter.englishName).ToString();
                 CharacterLevelParticle(PlayerPrefs.GetInt(chooseCharacter.englishName), true);
                 SoundManager.Instance.PlaySound(SoundManager.Instance.levelingSuccess, true);
             }
@@ -3085,8 +3085,7 @@ namespace QuasaBex
         /// </summary>
         public void HandleCharacterLevelUpBeforeInfomation()
         {
-            GameObject chooseCharacter = CharacterManager.Instance.newCharacter;
-            Character chooseCharacterScript = chooseCharacter.GetComponent<Character>();
+            Character chooseCharacterScript = CharacterManager.Instance.newCharacter.GetComponent<Character>();
 
             charInfo.charLevel.gameObject.SetActive(false);
             LanguageController.Instance.TextByLanguage(charInfo.charNote, chooseCharacterScript.CharacterNote());
@@ -3255,30 +3254,30 @@ namespace QuasaBex
                 charInfo.lucky1.SetActive(false);
             }
 
-            charInfo.ciCoin1Amount.text = ((chooseCharacterScript.levelUp.coinFrequency * 100f)).ToString("N1") + " %";
+            charInfo.ciCoin1Amount.text = (chooseCharacterScript.levelUp.coinFrequency * 100f).ToString("N1") + " %";
             // Shows the maximum coin level as the length of the coinUp level array.
             charInfo.ciCoin2Amount.text = "MAX " + chooseCharacterScript.levelUp.coinUp.level.Length.ToString();
 
-            charInfo.ciObstacle1Amount.text = ((chooseCharacterScript.levelUp.obstacleFrequency * 100f)).ToString("N1") + " %";
-            charInfo.ciObstacle2Amount.text = ((chooseCharacterScript.levelUp.obstacleFrequencyIncrease * 100f)).ToString("N1") + " %";
-            charInfo.ciObstacle3Amount.text = ((chooseCharacterScript.levelUp.maxObstacleFrequency * 100f)).ToString("N1") + " %";
+            charInfo.ciObstacle1Amount.text = (chooseCharacterScript.levelUp.obstacleFrequency * 100f).ToString("N1") + " %";
+            charInfo.ciObstacle2Amount.text = (chooseCharacterScript.levelUp.obstacleFrequencyIncrease * 100f).ToString("N1") + " %";
+            charInfo.ciObstacle3Amount.text = (chooseCharacterScript.levelUp.maxObstacleFrequency * 100f).ToString("N1") + " %";
 
-            charInfo.ciTime1Amount.text = ((chooseCharacterScript.levelUp.destroyTimeIncreasePersent * 100f)).ToString("N1") + " %";
+            charInfo.ciTime1Amount.text = (chooseCharacterScript.levelUp.destroyTimeIncreasePersent * 100f).ToString("N1") + " %";
             charInfo.ciTime2Amount.text = (chooseCharacterScript.levelUp.totalTimeToDestroyPlane).ToString("N1") + " s";
 
             charInfo.ciCombo1Amount.text = (chooseCharacterScript.levelUp.maximumTimeToComboDelay).ToString("N2") + " s";
             charInfo.ciCombo2Amount.text = (chooseCharacterScript.levelUp.increaseComboTime).ToString("N2") + " s";
 
-            charInfo.ciLucky1Amount.text = ((chooseCharacterScript.levelUp.chestProbabilities * 100f)).ToString() + " %";
+            charInfo.ciLucky1Amount.text = (chooseCharacterScript.levelUp.chestProbabilities * 100f).ToString() + " %";
 
             // Starts 3000 units below and slides up over 0.5 s, ignoring time scale.
             characterInfoPanel.transform.localPosition = new Vector3(0, -3000f, 0f);
             characterInfoPanel.SetActive(true);
-            Hashtable ht1 = new Hashtable();
-            ht1.Add("ignoretimescale", true);
-            ht1.Add("y", characterInfoPanel.GetComponent<RectTransform>().rect.height / 2f);
-            ht1.Add("time", 0.5f);
-            iTween.MoveTo(characterInfoPanel, ht1);
+            Hashtable positionPanel = new Hashtable();
+            positionPanel.Add("ignoretimescale", true);
+            positionPanel.Add("y", characterInfoPanel.GetComponent<RectTransform>().rect.height / 2f);
+            positionPanel.Add("time", 0.5f);
+            iTween.MoveTo(characterInfoPanel, positionPanel);
             StartCoroutine(CRCharacterInfomationSize());
         }
 
@@ -3519,30 +3518,30 @@ namespace QuasaBex
                 charInfo.multiplayHidden.SetActive(false);
             }
 
-            charInfo.ciCoin1Amount.text = ((chooseCharacterScript.CoinFrequency() * 100f)).ToString("N1") + " %";
+            charInfo.ciCoin1Amount.text = (chooseCharacterScript.CoinFrequency() * 100f).ToString("N1") + " %";
             charInfo.ciCoin2Amount.text = chooseCharacterScript.CoinUp().ToString();
 
-            charInfo.ciObstacle1Amount.text = ((chooseCharacterScript.ObstacleFrequency() * 100f)).ToString("N1") + " %";
-            charInfo.ciObstacle2Amount.text = ((chooseCharacterScript.ObstacleFrequencyIncrease() * 100f)).ToString("N1") + " %";
-            charInfo.ciObstacle3Amount.text = ((chooseCharacterScript.MaxObstacleFrequency() * 100f)).ToString("N1") + " %";
+            charInfo.ciObstacle1Amount.text = (chooseCharacterScript.ObstacleFrequency() * 100f).ToString("N1") + " %";
+            charInfo.ciObstacle2Amount.text = (chooseCharacterScript.ObstacleFrequencyIncrease() * 100f).ToString("N1") + " %";
+            charInfo.ciObstacle3Amount.text = (chooseCharacterScript.MaxObstacleFrequency() * 100f).ToString("N1") + " %";
 
-            charInfo.ciTime1Amount.text = ((chooseCharacterScript.DestroyTimeIncreasePersent() * 100f)).ToString("N1") + " %";
+            charInfo.ciTime1Amount.text = (chooseCharacterScript.DestroyTimeIncreasePersent() * 100f).ToString("N1") + " %";
             charInfo.ciTime2Amount.text = (chooseCharacterScript.TotalTimeToDestroyPlane()).ToString("N1") + " s";
 
             charInfo.ciCombo1Amount.text = (chooseCharacterScript.MaximumTimeToComboDelay()).ToString("N2") + " s";
             charInfo.ciCombo2Amount.text = (chooseCharacterScript.IncreaseComboTime()).ToString("N2") + " s";
 
-            charInfo.ciLucky1Amount.text = ((chooseCharacterScript.ChestProbabilities() * 100f)).ToString() + " %";
+            charInfo.ciLucky1Amount.text = (chooseCharacterScript.ChestProbabilities() * 100f).ToString() + " %";
 
             charInfo.multiplayDecreaseAmount.text = (chooseCharacterScript.MinusJumpFailedTime()).ToString() + " s";
 
             characterInfoPanel.transform.localPosition = new Vector3(0, -3000f, 0f);
             characterInfoPanel.SetActive(true);
-            Hashtable ht1 = new Hashtable();
-            ht1.Add("ignoretimescale", true);
-            ht1.Add("y", characterInfoPanel.GetComponent<RectTransform>().rect.height / 2f);
-            ht1.Add("time", 0.5f);
-            iTween.MoveTo(characterInfoPanel, ht1);
+            Hashtable positionPanel = new Hashtable();
+            positionPanel.Add("ignoretimescale", true);
+            positionPanel.Add("y", characterInfoPanel.GetComponent<RectTransform>().rect.height / 2f);
+            positionPanel.Add("time", 0.5f);
+            iTween.MoveTo(characterInfoPanel, positionPanel);
             StartCoroutine(CRCharacterInfomationSize());
         }
 
@@ -3956,11 +3955,7 @@ namespace QuasaBex
 
         public void HandleOptionReviewButton()
         {
-            string link = string.Empty;
-
-            link = AppInfo.Instance.GooglePlayLink;
-
-            Application.OpenURL(link);
+            Application.OpenURL(AppInfo.Instance.GooglePlayLink);
         }
 
         public void HandleOptionShareButton()

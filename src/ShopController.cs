@@ -63,7 +63,7 @@ public class ShopController : MonoBehaviour
     private Vector3 endPos;
     private float startTime;
     private float endTime;
-    private bool isCurrentCharacterRotating;
+    private bool isCurrentItemRotating;
     private bool hasMoved;
     private Coroutine snapRoutine, categorySnapRoutine;   // the running snaps, stopped when a new swipe snaps again
 
@@ -297,7 +297,7 @@ public class ShopController : MonoBehaviour
         StopRotateCurrentItem(false);
         rotateCoroutine = CRRotateItem(currentItem.transform);
         StartCoroutine(rotateCoroutine);
-        isCurrentCharacterRotating = true;
+        isCurrentItemRotating = true;
     }
     /// <summary>
     /// The reset coroutine is not stored, so a later StopRotateCurrentItem does not cancel it.
@@ -308,18 +308,18 @@ public class ShopController : MonoBehaviour
         {
             StopCoroutine(rotateCoroutine);
         }
-        isCurrentCharacterRotating = false;
+        isCurrentItemRotating = false;
         if (resetRotation)
         {
             StartCoroutine(CRResetItemRotation(currentItem.transform));
         }
     }
 
-    private IEnumerator CRRotateItem(Transform charTf)
+    private IEnumerator CRRotateItem(Transform itemTf)
     {
         while (true)
         {
-            charTf.Rotate(new Vector3(0f, rotateSpeed * Time.deltaTime, 0f));
+            itemTf.Rotate(new Vector3(0f, rotateSpeed * Time.deltaTime, 0f));
             yield return null;
         }
     }
@@ -328,9 +328,9 @@ public class ShopController : MonoBehaviour
     /// Only the y difference sets the duration. At 180 degrees per second, going from 270 to 0
     /// takes 1.5 seconds. The final Lerp step may overshoot t = 1 by one frame.
     /// </summary>
-    private IEnumerator CRResetItemRotation(Transform charTf)
+    private IEnumerator CRResetItemRotation(Transform itemTf)
     {
-        Vector3 startRotation = charTf.rotation.eulerAngles;
+        Vector3 startRotation = itemTf.rotation.eulerAngles;
         Vector3 endRotation = originalRotation;
         float timePast = 0f;
         float rotateAngle = Mathf.Abs(endRotation.y - startRotation.y);
@@ -339,7 +339,7 @@ public class ShopController : MonoBehaviour
         {
             timePast += Time.deltaTime;
             Vector3 rotation = Vector3.Lerp(startRotation, endRotation, timePast / rotateTime);
-            charTf.rotation = Quaternion.Euler(rotation);
+            itemTf.rotation = Quaternion.Euler(rotation);
             yield return null;
         }
     }
@@ -373,7 +373,7 @@ public class ShopController : MonoBehaviour
                     {
                         hasMoved = true;
 
-                        if (isCurrentCharacterRotating)
+                        if (isCurrentItemRotating)
                         {
                             StopRotateCurrentItem(true);
                         }
@@ -402,7 +402,7 @@ public class ShopController : MonoBehaviour
                 if (Input.mousePosition.y < 1000 && hasMoved)
                 {
                     lastCurrentItem = currentItem;
-                    currentItem = FindCharacterNearestToCenter();
+                    currentItem = FindItemNearestToCenter();
                     float snapDistance = centerPoint.x - currentItem.transform.position.x;
                     if (snapRoutine != null) StopCoroutine(snapRoutine);
                     snapRoutine = StartCoroutine(SnapAndRotate(snapDistance));
@@ -417,58 +417,58 @@ public class ShopController : MonoBehaviour
             switch (infoItem.item)
             {
                 case InfomationOfItem.Item.Dice:
-                    currentButton = ShopController.CurrentButton.Dice;
+                    currentButton = CurrentButton.Dice;
                     itemAmountObj.SetActive(false);
                     break;
                 case InfomationOfItem.Item.GoldDice:
-                    currentButton = ShopController.CurrentButton.GoldDice;
+                    currentButton = CurrentButton.GoldDice;
                     itemAmountObj.SetActive(false);
                     break;
                 case InfomationOfItem.Item.Lv1Chest:
-                    currentButton = ShopController.CurrentButton.Lv1Chest;
+                    currentButton = CurrentButton.Lv1Chest;
                     itemAmountObj.SetActive(false);
                     break;
                 case InfomationOfItem.Item.Lv2Chest:
-                    currentButton = ShopController.CurrentButton.Lv2Chest;
+                    currentButton = CurrentButton.Lv2Chest;
                     itemAmountObj.SetActive(false);
                     break;
                 case InfomationOfItem.Item.Lv3Chest:
-                    currentButton = ShopController.CurrentButton.Lv3Chest;
+                    currentButton = CurrentButton.Lv3Chest;
                     itemAmountObj.SetActive(false);
                     break;
                 case InfomationOfItem.Item.Lv4Chest:
-                    currentButton = ShopController.CurrentButton.Lv4Chest;
+                    currentButton = CurrentButton.Lv4Chest;
                     itemAmountObj.SetActive(false);
                     break;
                 case InfomationOfItem.Item.Lv5Chest:
-                    currentButton = ShopController.CurrentButton.Lv5Chest;
+                    currentButton = CurrentButton.Lv5Chest;
                     itemAmountObj.SetActive(false);
                     break;
                 case InfomationOfItem.Item.NormalCard:
-                    currentButton = ShopController.CurrentButton.NormalCard;
+                    currentButton = CurrentButton.NormalCard;
                     // Only cards and the popgun show an owned count. Other kinds hide it.
                     itemAmountObj.SetActive(true);
                     itemAmount.text = ItemManager.Instance.NormalCard.ToString();
                     break;
                 case InfomationOfItem.Item.GoldCard:
-                    currentButton = ShopController.CurrentButton.GoldCard;
+                    currentButton = CurrentButton.GoldCard;
                     itemAmountObj.SetActive(true);
                     itemAmount.text = ItemManager.Instance.GoldCard.ToString();
                     break;
                 case InfomationOfItem.Item.CharacterBox:
-                    currentButton = ShopController.CurrentButton.CharacterBox;
+                    currentButton = CurrentButton.CharacterBox;
                     itemAmountObj.SetActive(false);
                     break;
                 case InfomationOfItem.Item.RainbowBox:
-                    currentButton = ShopController.CurrentButton.RainbowBox;
+                    currentButton = CurrentButton.RainbowBox;
                     itemAmountObj.SetActive(false);
                     break;
                 case InfomationOfItem.Item.RainbowCharacterBox:
-                    currentButton = ShopController.CurrentButton.RainbowCharacterBox;
+                    currentButton = CurrentButton.RainbowCharacterBox;
                     itemAmountObj.SetActive(false);
                     break;
                 case InfomationOfItem.Item.Popgun:
-                    currentButton = ShopController.CurrentButton.Popgun;
+                    currentButton = CurrentButton.Popgun;
                     itemAmountObj.SetActive(true);
                     itemAmount.text = ItemManager.Instance.Popgun.ToString();
                     break;
@@ -496,53 +496,53 @@ public class ShopController : MonoBehaviour
             tf.localScale = scale * originalScale;
 
             float moveForwardZ = Mathf.Lerp(0f, moveForwardAmount, distancePercent);
-            Vector3 originalPosition = tf.position;
-            originalPosition.z = centerPoint.z + moveForwardZ;
-            tf.position = originalPosition;
+            Vector3 pos = tf.position;
+            pos.z = centerPoint.z + moveForwardZ;
+            tf.position = pos;
         }
         else
         {
             // Farther objects go back to minimum scale on the centre's z plane, so at most one or
             // two look enlarged during a swipe.
             tf.localScale = minScale * originalScale;
-            Vector3 originalPosition = tf.position;
-            originalPosition.z = centerPoint.z;
-            tf.position = originalPosition;
+            Vector3 pos = tf.position;
+            pos.z = centerPoint.z;
+            tf.position = pos;
         }
     }
 
-    private GameObject FindCharacterNearestToCenter()
+    private GameObject FindItemNearestToCenter()
     {
         // -1 marks that nothing has been picked yet. The first entry is always taken, and the
         // result is null only for an empty list.
         float nearestDistance = -1f;
-        GameObject nearestChar = null;
+        GameObject nearestItem = null;
         for (int i = 0; i < listItem.Count; i++)
         {
             float distance = Mathf.Abs(listItem[i].transform.position.x - centerPoint.x);
             if (distance < nearestDistance || nearestDistance < 0f)
             {
                 nearestDistance = distance;
-                nearestChar = listItem[i];
+                nearestItem = listItem[i];
             }
         }
-        return nearestChar;
+        return nearestItem;
     }
 
     private GameObject FindCategoryNearestToCenter()
     {
         float nearestDistance = -1f;
-        GameObject nearestChar = null;
+        GameObject nearestCategory = null;
         for (int i = 0; i < listCategory.Count; i++)
         {
             float distance = Mathf.Abs(listCategory[i].transform.position.x - cgcenterPoint.x);
             if (distance < nearestDistance || nearestDistance < 0f)
             {
                 nearestDistance = distance;
-                nearestChar = listCategory[i];
+                nearestCategory = listCategory[i];
             }
         }
-        return nearestChar;
+        return nearestCategory;
     }
 
     /// <summary>
@@ -578,7 +578,7 @@ public class ShopController : MonoBehaviour
 
         // Restart the spin only if the centred item changed or the spin was stopped by the swipe.
         // Otherwise the current spin continues undisturbed.
-        if (currentItem != lastCurrentItem || !isCurrentCharacterRotating)
+        if (currentItem != lastCurrentItem || !isCurrentItemRotating)
         {
             StopRotateCurrentItem(false);
             StartRotateCurrentItem();
@@ -615,16 +615,16 @@ public class ShopController : MonoBehaviour
             // Both ends of the Lerp are 0, so categories stay on the cgcenterPoint z plane and
             // only change scale.
             float moveForwardZ = Mathf.Lerp(0f, 0f, distancePercent);
-            Vector3 originalPosition = tf.position;
-            originalPosition.z = cgcenterPoint.z + moveForwardZ;
-            tf.position = originalPosition;
+            Vector3 pos = tf.position;
+            pos.z = cgcenterPoint.z + moveForwardZ;
+            tf.position = pos;
         }
         else
         {
             tf.localScale = cgminScale * cgoriginalScale;
-            Vector3 originalPosition = tf.position;
-            originalPosition.z = cgcenterPoint.z;
-            tf.position = originalPosition;
+            Vector3 pos = tf.position;
+            pos.z = cgcenterPoint.z;
+            tf.position = pos;
         }
     }
 

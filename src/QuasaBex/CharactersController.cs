@@ -1160,15 +1160,15 @@ namespace QuasaBex
 
             // Instantiate copies the scene instance together with its children, so the level
             // effect and the lock tint come along.
-            GameObject charcterInstance = Instantiate(currentCharacter, Vector3.zero, Quaternion.identity);
-            charcterInstance.transform.SetParent(character.transform);
-            charcterInstance.transform.localPosition = Vector3.zero;
-            charcterInstance.transform.localScale = new Vector3(1, 1, 1);
-            charcterInstance.transform.localRotation = Quaternion.Euler(0, 0, 0);
+            GameObject characterInstance = Instantiate(currentCharacter, Vector3.zero, Quaternion.identity);
+            characterInstance.transform.SetParent(character.transform);
+            characterInstance.transform.localPosition = Vector3.zero;
+            characterInstance.transform.localScale = new Vector3(1, 1, 1);
+            characterInstance.transform.localRotation = Quaternion.Euler(0, 0, 0);
 
             for (int i = 0; i < CharacterManager.Instance.getTotalCharacter.listNormalCharacter.Count; i++)
             {
-                if (charcterInstance.GetComponent<Character>().englishName == CharacterManager.Instance.getTotalCharacter.listNormalCharacter[i].GetComponent<Character>().englishName)
+                if (characterInstance.GetComponent<Character>().englishName == CharacterManager.Instance.getTotalCharacter.listNormalCharacter[i].GetComponent<Character>().englishName)
                 {
                     CharacterManager.Instance.chooseCharacter = CharacterManager.Instance.getTotalCharacter.listNormalCharacter[i];
                 }
@@ -1178,7 +1178,7 @@ namespace QuasaBex
             // match in either list, chooseCharacter keeps its previous value.
             for (int i = 0; i < CharacterManager.Instance.getTotalCharacter.listUniqueCharacter.Count; i++)
             {
-                if (charcterInstance.GetComponent<Character>().englishName == CharacterManager.Instance.getTotalCharacter.listUniqueCharacter[i].GetComponent<Character>().englishName)
+                if (characterInstance.GetComponent<Character>().englishName == CharacterManager.Instance.getTotalCharacter.listUniqueCharacter[i].GetComponent<Character>().englishName)
                 {
                     CharacterManager.Instance.chooseCharacter = CharacterManager.Instance.getTotalCharacter.listUniqueCharacter[i];
                 }

@@ -152,11 +152,11 @@ namespace QuasaBex
             {
                 return;
             }
-            GameObject immigrant = Instantiate(prefab, Vector3.zero, Quaternion.identity);
-            immigrant.transform.SetParent(character.transform);
-            immigrant.transform.localPosition = Vector3.zero;
-            immigrant.transform.localScale = new Vector3(1, 1, 1);
-            immigrant.transform.localRotation = Quaternion.Euler(0, 0, 0);
+            GameObject rewardInstance = Instantiate(prefab, Vector3.zero, Quaternion.identity);
+            rewardInstance.transform.SetParent(character.transform);
+            rewardInstance.transform.localPosition = Vector3.zero;
+            rewardInstance.transform.localScale = new Vector3(1, 1, 1);
+            rewardInstance.transform.localRotation = Quaternion.Euler(0, 0, 0);
         }
 
         private void ShowItem(string contents, Reward reward, LanguageController.Language itemName, int count)

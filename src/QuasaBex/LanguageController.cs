@@ -871,10 +871,10 @@ namespace QuasaBex
         /// Every Text update sets the font before the text. This lets Korean glyphs render with the
         /// Korean font, and English text switch back to the English font after a Korean pass.
         /// </summary>
-        public void KoreanText(Text ui, string lang)
+        public void KoreanText(Text ui, string text)
         {
             ui.font = fonts.Korean;
-            ui.text = lang;
+            ui.text = text;
         }
 
         /// <summary>
@@ -882,42 +882,42 @@ namespace QuasaBex
         /// Otherwise the glyphs sample the other font's atlas. This assumes a MeshRenderer sits on
         /// the same object.
         /// </summary>
-        public void KoreanTextmesh(TextMesh ui, string lang)
+        public void KoreanTextmesh(TextMesh ui, string text)
         {
             ui.gameObject.GetComponent<MeshRenderer>().material = fonts.KoreanMaterial;
             ui.font = fonts.Korean;
-            ui.text = lang;
+            ui.text = text;
         }
 
-        public void EnglishText(Text ui, string lang)
+        public void EnglishText(Text ui, string text)
         {
             ui.font = fonts.English;
-            ui.text = lang;
+            ui.text = text;
         }
 
         /// <summary>
         /// This mirrors KoreanTextmesh. The material and the font must be changed together.
         /// </summary>
-        public void EnglishTextmesh(TextMesh ui, string lang)
+        public void EnglishTextmesh(TextMesh ui, string text)
         {
             ui.gameObject.GetComponent<MeshRenderer>().material = fonts.EnglishMaterial;
             ui.font = fonts.English;
-            ui.text = lang;
+            ui.text = text;
         }
 
         /// <summary>
         /// The font follows langs while the string is supplied by the caller. Passing text in one
         /// language while langs holds the other gives mismatched glyphs.
         /// </summary>
-        public void TextByLanguage(Text ui, string lang)
+        public void TextByLanguage(Text ui, string text)
         {
             switch (langs)
             {
                 case Languages.Korean:
-                    KoreanText(ui, lang);
+                    KoreanText(ui, text);
                     break;
                 case Languages.English:
-                    EnglishText(ui, lang);
+                    EnglishText(ui, text);
                     break;
             }
         }
@@ -926,15 +926,15 @@ namespace QuasaBex
         /// This is the TextMesh counterpart of TextByLanguage. It writes nothing when langs matches
         /// neither case.
         /// </summary>
-        public void TextmeshByLanguage(TextMesh ui, string lang)
+        public void TextmeshByLanguage(TextMesh ui, string text)
         {
             switch (langs)
             {
                 case Languages.Korean:
-                    KoreanTextmesh(ui, lang);
+                    KoreanTextmesh(ui, text);
                     break;
                 case Languages.English:
-                    EnglishTextmesh(ui, lang);
+                    EnglishTextmesh(ui, text);
                     break;
             }
         }

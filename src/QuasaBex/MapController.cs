@@ -116,15 +116,15 @@ namespace QuasaBex {
 			// call. Only listMap is used to track the new row.
 			foreach (Transform child in parentMap.transform) { Destroy (child.gameObject); }
 
-			int currentmap = PlayerPrefs.GetInt (CURRENT_MAP);
+			int currentMapIndex = PlayerPrefs.GetInt (CURRENT_MAP);
 			// Keeps a stale saved index inside the array. maps must not be empty, or the clamp
 			// yields -1 and the lookup below throws.
-			currentmap = Mathf.Clamp (currentmap, 0, maps.Length - 1);
+			currentMapIndex = Mathf.Clamp (currentMapIndex, 0, maps.Length - 1);
 
 			for (int i = 0; i < maps.Length; i++) {
-				// Offset from the saved map. With currentmap 1 and characterSpace 3, map 0 sits at
+				// Offset from the saved map. With currentMapIndex 1 and characterSpace 3, map 0 sits at
 				// x-3, map 1 at center and map 2 at x+3.
-				int delta = i - currentmap;
+				int delta = i - currentMapIndex;
 				GameObject map = Instantiate (maps [i], centerPoint, Quaternion.Euler (originalRotation.x, originalRotation.y, originalRotation.z));
 				listMap.Add (map);
 				map.transform.localScale = originalScale;
@@ -133,7 +133,7 @@ namespace QuasaBex {
 				map.transform.SetParent (parentMap.transform);
 			}
 
-			currentMap = listMap [currentmap];
+			currentMap = listMap [currentMapIndex];
 			currentMap.transform.localScale = maxScale * originalScale;
 			// Matches what MoveAndScale produces at distance 0: full scale and pushed forward by
 			// moveForwardAmount.
@@ -197,7 +197,7 @@ namespace QuasaBex {
 				// Snap only after a real swipe. A tap with no horizontal move leaves the current
 				// map in place.
 				if (Input.GetMouseButtonUp (0) && hasMoved) {
-					currentMap = FindCharacterNearestToCenter ();
+					currentMap = FindMapNearestToCenter ();
 					float deltaX = centerPoint.x - currentMap.transform.position.x;
 					if (snapRoutine != null) StopCoroutine (snapRoutine);
 					snapRoutine = StartCoroutine (SnapAndRotate (deltaX));
@@ -278,7 +278,7 @@ namespace QuasaBex {
 			}
 		}
 
-		GameObject FindCharacterNearestToCenter() {
+		GameObject FindMapNearestToCenter() {
 			float minDistance = -1;
 			GameObject selectedMap = null;
 			for (int i = 0; i < listMap.Count; i++) {

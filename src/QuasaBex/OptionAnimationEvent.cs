@@ -23,9 +23,9 @@ namespace QuasaBex
 
             // Every direct child of parentPlane must have a PlaneController, or GetComponent
             // returns null and this throws.
-            foreach (Transform parentPlanes in parentPlane.transform)
+            foreach (Transform plane in parentPlane.transform)
             {
-                parentPlanes.GetComponent<PlaneController>().SetPauseActive(false);
+                plane.GetComponent<PlaneController>().SetPauseActive(false);
             }
         }
 
@@ -41,9 +41,9 @@ namespace QuasaBex
             playerController.disableTouch = false;
             Time.timeScale = 1;
 
-            foreach (Transform parentPlanes in parentPlane.transform)
+            foreach (Transform plane in parentPlane.transform)
             {
-                parentPlanes.GetComponent<PlaneController>().SetPauseActive(true);
+                plane.GetComponent<PlaneController>().SetPauseActive(true);
             }
         }
     }

@@ -87,11 +87,11 @@ namespace QuasaBex
             CharacterManager.Instance.CreateRandomCharacter(true, true);
             // Spawned at the origin and then reparented with a zeroed local pose, so it lines up
             // with the holder whatever the prefab pose was.
-            GameObject immigrant = Instantiate(CharacterManager.Instance.newCharacter, Vector3.zero, Quaternion.identity);
-            immigrant.transform.SetParent(character.transform);
-            immigrant.transform.localPosition = Vector3.zero;
-            immigrant.transform.localScale = new Vector3(1, 1, 1);
-            immigrant.transform.localRotation = Quaternion.Euler(0, 0, 0);
+            GameObject characterInstance = Instantiate(CharacterManager.Instance.newCharacter, Vector3.zero, Quaternion.identity);
+            characterInstance.transform.SetParent(character.transform);
+            characterInstance.transform.localPosition = Vector3.zero;
+            characterInstance.transform.localScale = new Vector3(1, 1, 1);
+            characterInstance.transform.localRotation = Quaternion.Euler(0, 0, 0);
             CharacterManager.Instance.RefreshCharacterList();
             // Reads newCharacter again after RefreshCharacterList, so the name shown must belong
             // to the character just spawned.

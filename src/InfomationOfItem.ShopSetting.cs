@@ -8,10 +8,6 @@ using QuasaBex;
 /// </summary>
 public partial class InfomationOfItem : MonoBehaviour
 {
-    /// <summary>
-    /// The enum Item, item, ItemName, ItemInfo and Point are declared once, in InfomationOfItem.cs,
-    /// in ShopController.CurrentButton's order; ShopController still maps them by name.
-    /// </summary>
     private string itemName;
     private string itemInfo;
     private int point;

@@ -268,7 +268,7 @@ public class NetworkGameManager : Photon.PunBehaviour
     [HideInInspector] public bool createdObstacleTypes;
     #endregion
 
-    #region Wasted Variable : round, wasPlayerOneWin, wasPlayerTwoWin, wasNormalMap, wasZigzagMap, wasFourColorMap, startEnvironmentPrefab, receivedEndMassage, count, planeCount, planeNumber, leftOrRight
+    #region Wasted Variable : round, wasPlayerOneWin, wasPlayerTwoWin, wasNormalMap, wasZigzagMap, wasFourColorMap, startEnvironmentPrefab, receivedEndMessage, count, planeCount, planeNumber, leftOrRight
 
     [HideInInspector] public int round;
 
@@ -280,7 +280,7 @@ public class NetworkGameManager : Photon.PunBehaviour
     [HideInInspector] public bool wasFourColorMap;   // 한 게임 내에서 한번씩 진행한 맵 방지
 
     bool startEnvironmentPrefab;
-    bool receivedEndMassage;
+    bool receivedEndMessage;
     int count;
     int planeCount;
 
@@ -570,7 +570,7 @@ public class NetworkGameManager : Photon.PunBehaviour
 
     void OnEnable()
     {
-		if (PlayerPrefs.GetString("SOLROTO_CURRENT_LANGUAGE") == "KOR")
+		if (PlayerPrefs.GetString(NetworkLanguageController.CURRENT_LANGUAGE_KEY) == "KOR")
 		{
 			for (int i = 0; i < CharacterManager.Instance.totalCharacter.listNormalCharacter.Count; i++)
 			{
@@ -664,11 +664,9 @@ public class NetworkGameManager : Photon.PunBehaviour
 
     public void SetMultiplayNameInputField()
     {
-        string multiplayName = string.Empty;
         if (NetworkUIController.Instance.multiplayNameInputField != null && PlayerPrefs.HasKey(MULTIPLAYNAME_KEY))
         {
-            multiplayName = PlayerPrefs.GetString(MULTIPLAYNAME_KEY);
-            NetworkUIController.Instance.multiplayNameInputField.text = multiplayName;
+            NetworkUIController.Instance.multiplayNameInputField.text = PlayerPrefs.GetString(MULTIPLAYNAME_KEY);
         }
     }
 
@@ -862,8 +860,7 @@ public class NetworkGameManager : Photon.PunBehaviour
                 }
                 else
                 {
-                    int tempNumber = Random.Range(0, 2);
-                    if (tempNumber == 0)
+                    if (Random.Range(0, 2) == 0)
                     {
                         gameMap = GameMap.Zigzag;
                         wasZigzagMap = true;
@@ -892,8 +889,7 @@ public class NetworkGameManager : Photon.PunBehaviour
                 }
                 else
                 {
-                    int tempNumber = Random.Range(0, 2);
-                    if (tempNumber == 0)
+                    if (Random.Range(0, 2) == 0)
                     {
                         gameMap = GameMap.Normal;
                         wasNormalMap = true;
@@ -922,8 +918,7 @@ public class NetworkGameManager : Photon.PunBehaviour
 				}
 				else
 				{
-					int tempNumber = Random.Range(0, 2);
-					if (tempNumber == 0)
+					if (Random.Range(0, 2) == 0)
 					{
 						gameMap = GameMap.Zigzag;
 						wasZigzagMap = true;
@@ -998,7 +993,7 @@ public class NetworkGameManager : Photon.PunBehaviour
         reversalButton = false;
         fourColorChangerNumber = 0;
 
-        receivedEndMassage = false;
+        receivedEndMessage = false;
 
         isCreatedPlayer = onFirstPlaneOtherPlayer = false;
 
@@ -1097,7 +1092,7 @@ public class NetworkGameManager : Photon.PunBehaviour
             while (sameObstacleNumber)
             {
                 obstacleNumbers.Clear();
-                int Overlap = 0;
+                int overlap = 0;
 
                 for(int i=0; i < ObstacleAmount(); i++)
                 {
@@ -1108,23 +1103,23 @@ public class NetworkGameManager : Photon.PunBehaviour
 
                 foreach(int num in obstacleNumbers)
                 {
-                    int count = 0;
+                    int occurrences = 0;
 
                     for (int i=0; i < obstacleNumbers.Count; i++)
                     {
                         if (num == obstacleNumbers[i])
                         {
-                            count++;
+                            occurrences++;
                         }
                     }
 
-                    if (count > 1)
+                    if (occurrences > 1)
                     {
-                        Overlap++;
+                        overlap++;
                     }
                 }
 
-                if (Overlap == 0)
+                if (overlap == 0)
                 {
                     sameObstacleNumber = false;
                 }
@@ -1528,11 +1523,11 @@ public class NetworkGameManager : Photon.PunBehaviour
         }
 
         // 게임 종료 이름 설정
-        NetworkUIController.Instance.gameEndPlayerName.text = MyPlayerName().ToString();
+        NetworkUIController.Instance.gameEndPlayerName.text = MyPlayerName();
 		int _totalWin = NetworkRecordManager.Instance.NetworkWin;
 		int _totalLose = NetworkRecordManager.Instance.NetworkLose;
 		// This is the percentage of games won. For example, 3 wins and 1 loss gives 75.0.
-		float _winRatio = (_totalWin / ((float)_totalWin + (float)_totalLose)) * 100f;
+		float _winRatio = (_totalWin / ((float)_totalWin + _totalLose)) * 100f;
 
 		// With no wins, the ratio is forced to 0. This also covers 0 wins and 0 losses, where the
 		// division gives NaN.
@@ -1860,22 +1855,22 @@ public class NetworkGameManager : Photon.PunBehaviour
         }
 
 		GameObject characterLevelEffect = null;
-		int getCharacterLevel = PlayerPrefs.GetInt(PlayerPrefs.GetString(CharacterManager.CURRENT_CHARACTER_KEY));
+		int characterLevel = PlayerPrefs.GetInt(PlayerPrefs.GetString(CharacterManager.CURRENT_CHARACTER_KEY));
 
 		// Level thresholds are 10, 8, 5 and 2. Below level 2 no effect is spawned.
-		if (getCharacterLevel >= 10)
+		if (characterLevel >= 10)
 		{
 			characterLevelEffect = PhotonNetwork.Instantiate("Character effect by level/Level 10", Vector3.zero, Quaternion.identity, 0);
 		}
-		else if (getCharacterLevel >= 8)
+		else if (characterLevel >= 8)
 		{
 			characterLevelEffect = PhotonNetwork.Instantiate("Character effect by level/Level 8", Vector3.zero, Quaternion.identity, 0);
 		}
-		else if (getCharacterLevel >= 5)
+		else if (characterLevel >= 5)
 		{
 			characterLevelEffect = PhotonNetwork.Instantiate("Character effect by level/Level 5", Vector3.zero, Quaternion.identity, 0);
 		}
-		else if (getCharacterLevel >= 2)
+		else if (characterLevel >= 2)
 		{
 			characterLevelEffect = PhotonNetwork.Instantiate("Character effect by level/Level 2", Vector3.zero, Quaternion.identity, 0);
 		}
@@ -2630,12 +2625,12 @@ public class NetworkGameManager : Photon.PunBehaviour
 				distance = rightPlanePrefab.transform.localScale.y / 2f;
 			}
 
-			GameObject obstalce = ObstacleManager.Instance.networkObstacle[obstacleType];
+			GameObject obstacle = ObstacleManager.Instance.networkObstacle[obstacleType];
 
-			if (obstalce.GetComponent<ExchangeButton>() == enabled)
+			if (obstacle.GetComponent<ExchangeButton>() == enabled)
 			{
 				// 부딪히면 버튼 바꾸기
-				currentObstacle = Instantiate(obstalce, currentPlane.transform.position + new Vector3(0f, 0.25f, 0f) + Vector3.up * (distance), Quaternion.identity);
+				currentObstacle = Instantiate(obstacle, currentPlane.transform.position + new Vector3(0f, 0.25f, 0f) + Vector3.up * (distance), Quaternion.identity);
 				currentObstacle.transform.SetParent(currentPlane.transform);
 				currentObstacle.name = "Obstacle";
 
@@ -2648,10 +2643,10 @@ public class NetworkGameManager : Photon.PunBehaviour
 					currentObstacle.transform.rotation = Quaternion.Euler(currentObstacle.transform.rotation.x, -180f, currentObstacle.transform.rotation.z);
 				}
 			}
-			else if (obstalce.GetComponent<BackOff>() == enabled)
+			else if (obstacle.GetComponent<BackOff>() == enabled)
 			{
 				// 뒤부터 다시 움직이기
-				currentObstacle = Instantiate(obstalce, currentPlane.transform.position + new Vector3(0f, 0.25f, 0f) + Vector3.up * (distance), Quaternion.identity);
+				currentObstacle = Instantiate(obstacle, currentPlane.transform.position + new Vector3(0f, 0.25f, 0f) + Vector3.up * (distance), Quaternion.identity);
 				currentObstacle.transform.SetParent(currentPlane.transform);
 				currentObstacle.name = "Obstacle";
 
@@ -2667,7 +2662,7 @@ public class NetworkGameManager : Photon.PunBehaviour
 			else
 			{
 				// 정지
-				currentObstacle = Instantiate(obstalce, currentPlane.transform.position + new Vector3(0f, 0.25f, 0f) + Vector3.up * (distance), Quaternion.identity);
+				currentObstacle = Instantiate(obstacle, currentPlane.transform.position + new Vector3(0f, 0.25f, 0f) + Vector3.up * (distance), Quaternion.identity);
 				currentObstacle.transform.SetParent(currentPlane.transform);
 				currentObstacle.name = "Obstacle";
 
@@ -2719,16 +2714,7 @@ public class NetworkGameManager : Photon.PunBehaviour
 		// 이후 Master/Not Master, Idle이 아닐 때 각각의 승패를 판정
 		Debug.Log("Game End");
 
-		bool isMaster;
-
-		if (PhotonNetwork.isMasterClient)
-		{
-			isMaster = true;
-		}
-		else
-		{
-			isMaster = false;
-		}
+		bool isMaster = PhotonNetwork.isMasterClient;
 
 		// Both clients report to the master. The first report received decides the round.
 		photonView.RPC("RPCMasterGameEndCheck", PhotonTargets.MasterClient, isMaster);
@@ -2737,13 +2723,13 @@ public class NetworkGameManager : Photon.PunBehaviour
     [PunRPC]
     public void RPCMasterGameEndCheck(bool isMaster)
     {
-        // receivedEndMassage drops the second finisher's report. GameDefaultSetting clears it for
+        // receivedEndMessage drops the second finisher's report. GameDefaultSetting clears it for
         // the next round.
-        if (receivedEndMassage)
+        if (receivedEndMessage)
         {
             return;
         }
-        receivedEndMassage = true;
+        receivedEndMessage = true;
 
 		// isMaster names the client that finished first. That client receives true, and the other
 		// client receives false.

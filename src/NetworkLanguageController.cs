@@ -324,7 +324,8 @@ public class NetworkLanguageController : MonoBehaviour
             {
                 // Returns the multi-line text unchanged. Line breaks typed in the Inspector are
                 // kept in the label.
-                return thanksfor.Korean;            }
+                return thanksfor.Korean;
+            }
             else
             {
                 return thanksfor.English;

@@ -29,8 +29,7 @@ public class NetworkManager : PunBehaviour {
     }
 
     private void Start() {
-        string version = VersionCheckManager.Instance.CurrentVersion;
-        PhotonNetwork.ConnectUsingSettings(version);
+        PhotonNetwork.ConnectUsingSettings(VersionCheckManager.Instance.CurrentVersion);
     }
 
     #region 캐릭터 이미지로 변경
@@ -38,16 +37,16 @@ public class NetworkManager : PunBehaviour {
         string currentCharacterName = PlayerPrefs.GetString(CharacterManager.CURRENT_CHARACTER_KEY);
 
         for (int i = 0; i < CharacterManager.Instance.totalCharacter.listNormalCharacter.Count; i++) {
-            Character currentC = CharacterManager.Instance.totalCharacter.listNormalCharacter[i].GetComponent<Character>();
-            if (currentC.englishName == currentCharacterName) {
-                NetworkGameManager.Instance.MyImage = currentC.isImage;
+            Character character = CharacterManager.Instance.totalCharacter.listNormalCharacter[i].GetComponent<Character>();
+            if (character.englishName == currentCharacterName) {
+                NetworkGameManager.Instance.MyImage = character.isImage;
             }
         }
 
         for (int i = 0; i < CharacterManager.Instance.totalCharacter.listUniqueCharacter.Count; i++) {
-            Character currentC = CharacterManager.Instance.totalCharacter.listUniqueCharacter[i].GetComponent<Character>();
-            if (currentC.englishName == currentCharacterName) {
-                NetworkGameManager.Instance.MyImage = currentC.isImage;
+            Character character = CharacterManager.Instance.totalCharacter.listUniqueCharacter[i].GetComponent<Character>();
+            if (character.englishName == currentCharacterName) {
+                NetworkGameManager.Instance.MyImage = character.isImage;
             }
         }
     }
@@ -56,16 +55,16 @@ public class NetworkManager : PunBehaviour {
         string currentCharacterName = NetworkGameManager.Instance.otherCharacterName;
 
         for (int i = 0; i < CharacterManager.Instance.totalCharacter.listNormalCharacter.Count; i++) {
-            Character currentC = CharacterManager.Instance.totalCharacter.listNormalCharacter[i].GetComponent<Character>();
-            if (currentC.englishName == currentCharacterName) {
-                NetworkGameManager.Instance.OtherImage = currentC.isImage;
+            Character character = CharacterManager.Instance.totalCharacter.listNormalCharacter[i].GetComponent<Character>();
+            if (character.englishName == currentCharacterName) {
+                NetworkGameManager.Instance.OtherImage = character.isImage;
             }
         }
 
         for (int i = 0; i < CharacterManager.Instance.totalCharacter.listUniqueCharacter.Count; i++) {
-            Character currentC = CharacterManager.Instance.totalCharacter.listUniqueCharacter[i].GetComponent<Character>();
-            if (currentC.englishName == currentCharacterName) {
-                NetworkGameManager.Instance.OtherImage = currentC.isImage;
+            Character character = CharacterManager.Instance.totalCharacter.listUniqueCharacter[i].GetComponent<Character>();
+            if (character.englishName == currentCharacterName) {
+                NetworkGameManager.Instance.OtherImage = character.isImage;
             }
         }
     }
@@ -185,14 +184,14 @@ public class NetworkManager : PunBehaviour {
                         NetworkUIController.Instance.player2Image.GetComponent<UnityEngine.UI.Image>().sprite = NetworkGameManager.Instance.OtherImage;
                         NetworkLanguageController.Instance.TextByLanguage(NetworkUIController.Instance.player2charName, NetworkGameManager.Instance.otherPlayerCharName);
                         NetworkLanguageController.Instance.TextByLanguage(NetworkUIController.Instance.player2charNote, NetworkGameManager.Instance.otherPlayerCharNote);
-                        int otherwin = NetworkGameManager.Instance.otherPlayerWin;
+                        int otherWin = NetworkGameManager.Instance.otherPlayerWin;
                         int otherLose = NetworkGameManager.Instance.otherPlayerLose;
-                        float otherRate = ((float)otherwin) / (otherwin + otherLose) * 100;
-                        if (otherwin <= 0) {
+                        float otherRate = ((float)otherWin) / (otherWin + otherLose) * 100;
+                        if (otherWin <= 0) {
                             otherRate = 0;
                         }
                         NetworkUIController.Instance.player2record.text =
-                           "W " + otherwin.ToString() +
+                           "W " + otherWin.ToString() +
                            " / L " + otherLose.ToString() +
                            " (" + otherRate.ToString("N1") + "%)";
 
@@ -211,14 +210,14 @@ public class NetworkManager : PunBehaviour {
                         NetworkUIController.Instance.player1Image.GetComponent<UnityEngine.UI.Image>().sprite = NetworkGameManager.Instance.OtherImage;
                         NetworkLanguageController.Instance.TextByLanguage(NetworkUIController.Instance.player1charName, NetworkGameManager.Instance.otherPlayerCharName);
                         NetworkLanguageController.Instance.TextByLanguage(NetworkUIController.Instance.player1charNote, NetworkGameManager.Instance.otherPlayerCharNote);
-                        int otherwin = NetworkGameManager.Instance.otherPlayerWin;
+                        int otherWin = NetworkGameManager.Instance.otherPlayerWin;
                         int otherLose = NetworkGameManager.Instance.otherPlayerLose;
-                        float otherRate = ((float)otherwin) / (otherwin + otherLose) * 100;
-                        if (otherwin <= 0) {
+                        float otherRate = ((float)otherWin) / (otherWin + otherLose) * 100;
+                        if (otherWin <= 0) {
                             otherRate = 0;
                         }
                         NetworkUIController.Instance.player1record.text =
-                           "W " + otherwin.ToString() +
+                           "W " + otherWin.ToString() +
                            " / L " + otherLose.ToString() +
                            " (" + otherRate.ToString("N1") + "%)";
 
@@ -319,7 +318,7 @@ public class NetworkManager : PunBehaviour {
             NetworkLanguageController.Instance.TextByLanguage(NetworkUIController.Instance.roomName, NetworkLanguageController.Instance.joinedRoomInfomation.RandomRoomName());
         } else {
             NetworkUIController.Instance.onRoom.GetComponent<UnityEngine.UI.Image>().sprite = NetworkUIController.Instance.onRoomSprites[1];
-            NetworkLanguageController.Instance.KoreanText(NetworkUIController.Instance.roomName, PhotonNetwork.room.Name.ToString());
+            NetworkLanguageController.Instance.KoreanText(NetworkUIController.Instance.roomName, PhotonNetwork.room.Name);
         }
     }
 
@@ -362,7 +361,7 @@ public class NetworkManager : PunBehaviour {
         NetworkGameManager.Instance.otherPlayerWin = _win;
         NetworkGameManager.Instance.otherPlayerLose = _lose;
         
-        if(PlayerPrefs.GetString("SOLROTO_CURRENT_LANGUAGE") == "KOR") {
+        if(PlayerPrefs.GetString(NetworkLanguageController.CURRENT_LANGUAGE_KEY) == "KOR") {
             for (int i = 0; i < CharacterManager.Instance.totalCharacter.listNormalCharacter.Count; i++) {
                 if (CharacterManager.Instance.totalCharacter.listNormalCharacter[i].GetComponent<Character>().englishName == _name) {
                     NetworkGameManager.Instance.otherPlayerCharName = CharacterManager.Instance.totalCharacter.listNormalCharacter[i].GetComponent<Character>().koreanName;
@@ -468,8 +467,7 @@ public class NetworkManager : PunBehaviour {
 
             photonView.RPC("RPCPlayerReady", PhotonTargets.All);
             photonView.RPC("RPCWaitingTimeReset", PhotonTargets.All);
-            int num = UnityEngine.Random.Range(0, NetworkGameManager.Instance.mapAmount);
-            photonView.RPC("RPCNetworkRandomMap", PhotonTargets.All, num);
+            photonView.RPC("RPCNetworkRandomMap", PhotonTargets.All, UnityEngine.Random.Range(0, NetworkGameManager.Instance.mapAmount));
         } else {
             if (!GameReady) return;
 

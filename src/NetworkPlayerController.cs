@@ -102,12 +102,7 @@ public class NetworkPlayerController : PunBehaviour
         // 자신 또는 상대 화면, 실제 게임 플레이 하는 의미 없는 오브젝트
         if (photonView.isMine)
         {
-            bool isMaster;
-
-            if (PhotonNetwork.isMasterClient)
-                isMaster = true;
-            else
-                isMaster = false;
+            bool isMaster = PhotonNetwork.isMasterClient;
 
             NewCameraSetting(GetComponent<NetworkPlayerController>(), transform, isMaster);
             ItsMyPlayer(GetComponent<NetworkPlayerController>());
@@ -171,9 +166,9 @@ public class NetworkPlayerController : PunBehaviour
                 Material charMat = selectChar.GetComponent<Renderer>().sharedMaterial;
 
                 gameObject.GetComponent<MeshFilter>().mesh = charMesh;
-                ((Renderer)gameObject.GetComponent<MeshRenderer>()).material = charMat;
+                gameObject.GetComponent<MeshRenderer>().material = charMat;
                 QuasaBex.CharacterManager.Instance.currentCharacter = selectChar;
-                networkPlayerCollider.originalMaterial = ((Renderer)selectChar.GetComponent<MeshRenderer>()).sharedMaterial;
+                networkPlayerCollider.originalMaterial = selectChar.GetComponent<MeshRenderer>().sharedMaterial;
             }
         }
 
@@ -187,9 +182,9 @@ public class NetworkPlayerController : PunBehaviour
                 Material charMat = selectChar.GetComponent<Renderer>().sharedMaterial;
 
                 gameObject.GetComponent<MeshFilter>().mesh = charMesh;
-                ((Renderer)gameObject.GetComponent<MeshRenderer>()).material = charMat;
+                gameObject.GetComponent<MeshRenderer>().material = charMat;
                 QuasaBex.CharacterManager.Instance.currentCharacter = selectChar;
-                networkPlayerCollider.originalMaterial = ((Renderer)selectChar.GetComponent<MeshRenderer>()).sharedMaterial;
+                networkPlayerCollider.originalMaterial = selectChar.GetComponent<MeshRenderer>().sharedMaterial;
             }
         }
       
@@ -528,8 +523,8 @@ public class NetworkPlayerController : PunBehaviour
     [PunRPC]
     public void RPCDisplayNetworkScore()
     {
-        NetworkUIController.Instance.mySlider.value = (float)NetworkGameManager.Instance.currentJumpIndex;
-        NetworkUIController.Instance.otherSlider.value = (float)NetworkGameManager.Instance.otherPlayerJumpIndex;
+        NetworkUIController.Instance.mySlider.value = NetworkGameManager.Instance.currentJumpIndex;
+        NetworkUIController.Instance.otherSlider.value = NetworkGameManager.Instance.otherPlayerJumpIndex;
     }
 
     /// <summary>
@@ -543,7 +538,6 @@ public class NetworkPlayerController : PunBehaviour
     void OnJumpAnimation()
     {
         bool backOffShort = false;
-        bool isJumpFailed = false;
         GameObject tempCreatedPlane = GameObject.Find("Parent Plane").transform.Find("Created Plane").gameObject;
         // 지금 플레이어가 위치한 발판
         PlaneController nowPlane = tempCreatedPlane.transform.Find(
@@ -568,7 +562,6 @@ public class NetworkPlayerController : PunBehaviour
             wasAttacked == "Stop")     // 발판 없는 곳으로 점프를 뛴 경우
         {
             NetworkGameManager.Instance.networkCameraController.ShakeCamera(0);
-            isJumpFailed = true;
             // jumpFailedTime is swapped to the opponent's stop time only for the call to
             // JumpFailed. The coroutine reads it before its first yield, so restoring it right
             // after still gives the particle lifetime the stop value. The later wait, and the
@@ -594,7 +587,7 @@ public class NetworkPlayerController : PunBehaviour
             }
         }
 
-        ((Renderer)nowPlane.GetComponent<MeshRenderer>()).material.color = Color.gray;
+        nowPlane.GetComponent<MeshRenderer>().material.color = Color.gray;
         NetworkGameManager.Instance.CurrentJumpIndex = nowPlane.planeNumber;
         // The index is sent first so that RPCDisplayNetworkScore, sent to all, finds
         // otherPlayerJumpIndex already updated on the remote side.
@@ -768,7 +761,7 @@ public class NetworkPlayerController : PunBehaviour
             {
                 GameObject tempPlane = tempCreatedPlane.transform.Find((NetworkGameManager.Instance.currentJumpIndex + (i + 1)).ToString()).gameObject;
 
-                ((Renderer)tempPlane.GetComponent<MeshRenderer>()).material.color = tempPlane.GetComponent<PlaneController>().planeColor;
+                tempPlane.GetComponent<MeshRenderer>().material.color = tempPlane.GetComponent<PlaneController>().planeColor;
             }
         }
         NetworkGameManager.Instance.SetPlaneIndex = NetworkGameManager.Instance.currentJumpIndex;

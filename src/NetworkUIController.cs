@@ -960,7 +960,7 @@ public class NetworkUIController : Photon.MonoBehaviour
 
         Hashtable OutCounterEffect = new Hashtable();
         OutCounterEffect.Add("ignoretimescale", true);
-        OutCounterEffect.Add("x", (float)Screen.width * -1.5f);
+        OutCounterEffect.Add("x", Screen.width * -1.5f);
         OutCounterEffect.Add("time", moveTime);
         OutCounterEffect.Add("easetype", iTween.EaseType.easeInQuad);
 
@@ -1016,7 +1016,7 @@ public class NetworkUIController : Photon.MonoBehaviour
 
         Hashtable OutCounterEffect = new Hashtable();
         OutCounterEffect.Add("ignoretimescale", true);
-        OutCounterEffect.Add("x", (float)Screen.width * -1.5f);
+        OutCounterEffect.Add("x", Screen.width * -1.5f);
         OutCounterEffect.Add("time", moveTime);
         OutCounterEffect.Add("easetype", iTween.EaseType.easeInQuad);
 
@@ -1072,7 +1072,7 @@ public class NetworkUIController : Photon.MonoBehaviour
 
         Hashtable OutCounterEffect = new Hashtable();
         OutCounterEffect.Add("ignoretimescale", true);
-        OutCounterEffect.Add("x", (float)Screen.width * -1.5f);
+        OutCounterEffect.Add("x", Screen.width * -1.5f);
         OutCounterEffect.Add("time", moveTime);
         OutCounterEffect.Add("easetype", iTween.EaseType.easeInQuad);
 
@@ -1450,8 +1450,7 @@ public class NetworkUIController : Photon.MonoBehaviour
         {
             if (!_gold && !_dice && !_goldDice && !_point && !_rainbowDiamond)
             {
-                float ran = UnityEngine.Random.Range(0f, 1f);
-                if (ran <= NetworkGameManager.Instance.afterAdsPercentage.coin)
+                if (UnityEngine.Random.Range(0f, 1f) <= NetworkGameManager.Instance.afterAdsPercentage.coin)
                 {
                     rewardCoin.SetActive(true);
                     rewardDice.SetActive(false);
@@ -1469,8 +1468,7 @@ public class NetworkUIController : Photon.MonoBehaviour
 
             if (!_gold && !_dice && !_goldDice && !_point && !_rainbowDiamond)
             {
-                float ran = UnityEngine.Random.Range(0f, 1f);
-                if (ran <= NetworkGameManager.Instance.afterAdsPercentage.dice)
+                if (UnityEngine.Random.Range(0f, 1f) <= NetworkGameManager.Instance.afterAdsPercentage.dice)
                 {
                     rewardCoin.SetActive(false);
                     rewardDice.SetActive(true);
@@ -1488,8 +1486,7 @@ public class NetworkUIController : Photon.MonoBehaviour
 
             if (!_gold && !_dice && !_goldDice && !_point && !_rainbowDiamond)
             {
-                float ran = UnityEngine.Random.Range(0f, 1f);
-                if (ran <= NetworkGameManager.Instance.afterAdsPercentage.goldDice)
+                if (UnityEngine.Random.Range(0f, 1f) <= NetworkGameManager.Instance.afterAdsPercentage.goldDice)
                 {
                     rewardCoin.SetActive(false);
                     rewardDice.SetActive(false);
@@ -1507,8 +1504,7 @@ public class NetworkUIController : Photon.MonoBehaviour
 
             if (!_gold && !_dice && !_goldDice && !_point && !_rainbowDiamond)
             {
-                float ran = UnityEngine.Random.Range(0f, 1f);
-                if (ran <= NetworkGameManager.Instance.afterAdsPercentage.point)
+                if (UnityEngine.Random.Range(0f, 1f) <= NetworkGameManager.Instance.afterAdsPercentage.point)
                 {
                     rewardCoin.SetActive(false);
                     rewardDice.SetActive(false);
@@ -1526,8 +1522,7 @@ public class NetworkUIController : Photon.MonoBehaviour
 
             if (!_gold && !_dice && !_goldDice && !_point && !_rainbowDiamond)
             {
-                float ran = UnityEngine.Random.Range(0f, 1f);
-                if (ran <= NetworkGameManager.Instance.afterAdsPercentage.rainbowDiamond)
+                if (UnityEngine.Random.Range(0f, 1f) <= NetworkGameManager.Instance.afterAdsPercentage.rainbowDiamond)
                 {
                     rewardCoin.SetActive(false);
                     rewardDice.SetActive(false);

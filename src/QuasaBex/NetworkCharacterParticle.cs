@@ -15,7 +15,7 @@ namespace QuasaBex
             {
                 if (!photonView.isMine)
                 {
-                    Transform particleParent = GameObject.Find("Parent Network Player(Clone)").transform.Find("Network Player").transform;
+                    Transform particleParent = GameObject.Find("Parent Network Player(Clone)").transform.Find("Network Player");
                     this.transform.SetParent(particleParent);
                 }
             }
